@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ClickResultBG : MonoBehaviour
+{
+	void OnClick()
+	{
+		UnitySingleton<UIResult>.Instance.OnClickBG();
+	}
+}
