@@ -310,6 +310,128 @@ public class ExportAttendReward
 }
 
 [System.Serializable]
+public class ExportCardDeck
+{
+    public int sid;
+    public string text_id;
+    public CARD_COST_KIND costkind;
+    public int cost;
+    public CARD_EFFECT_KIND kind;
+    public int effect;
+}
+
+[System.Serializable]
+public class ExportCardDeckProperty
+{
+    public int sid;
+    public int rr;
+    public int rg;
+    public int rb;
+    public int br;
+    public int bg;
+    public int bb;
+    public float px;
+    public float py;
+    public int x;
+    public int y;
+    public int number;
+    public int acard;
+    public int nindex;
+    public float tenposx;
+}
+
+[System.Serializable]
+public class ExportCardDeckText
+{
+    public int sid;
+    public string Name;
+    public string Desc;
+}
+
+[System.Serializable]
+public class ExportCardReward
+{
+    public int id;
+    public int sid;
+}
+
+[System.Serializable]
+public class ExportMainMission
+{
+    public int category;
+    public int id;
+    public int count;
+    public int reward;
+}
+
+[System.Serializable]
+public class ExportMainMissionText
+{
+    public int category;
+    public string Name;
+}
+
+[System.Serializable]
+public class ExportDailyMission
+{
+    public int id;
+    public List<int> level;
+}
+
+[System.Serializable]
+public class ExportDailyReward
+{
+    public int id;
+    public int count;
+    public int rate;
+}
+
+[System.Serializable]
+public class ExportIAB
+{
+    public int id;
+    public float price;
+    public int count;
+}
+
+[System.Serializable]
+public class ExportIABInfo
+{
+    public int id;
+    public string Desc;
+}
+
+[System.Serializable]
+public class ExportGameText
+{
+    public string id;
+    public List<string> text;
+}
+
+[System.Serializable]
+public class ExportCookText
+{
+    public string id;
+    public List<string> text;
+}
+
+[System.Serializable]
+public class ExportTutorial
+{
+    public int category;
+    public int round;
+    public int playable;
+    public int item;
+}
+
+[System.Serializable]
+public class ExportTutorialText
+{
+    public int category;
+    public string Desc;
+}
+
+[System.Serializable]
 public class ErrorInfo
 {
     public bool success;

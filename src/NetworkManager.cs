@@ -9,15 +9,6 @@ using ApiProtocol;
 using ApiProtocol.Client;
 using System.Threading;
 
-[Serializable]
-public class FtpUserResult
-{
-    public bool is_complete, is_success;
-    public FtpClient ftpClient;
-    public UserInfoData userInfo;
-    public string ftpPath;
-}
-
 /// <summary>
 /// Ftp Url문서: https://msdn.microsoft.com/ko-kr/library/system.net.ftpwebrequest(v=vs.110).aspx
 /// </summary>
@@ -337,7 +328,8 @@ public class FtpClient
 public class NetworkManager : UnitySingleton<NetworkManager>
 {
     #region Ftp Info
-    const string FtpHost = "ftp://ftp.example";
+    // Setting: FTP_HOST points the cloud save at another server (the runs use 127.0.0.1).
+    static readonly string FtpHost = Environment.GetEnvironmentVariable("FTP_HOST") ?? "ftp://ftp.example";
     const string FtpID = "ftp_user";
     const string FtpPW = "<FTP_PASSWORD>";
     #endregion
@@ -453,7 +445,7 @@ public class NetworkManager : UnitySingleton<NetworkManager>
             }
             else if (bytes != null)
             {
-                var decript = CryptUtil.AesDecrypt(bytes, "", 256);
+                var decript = CryptUtil.AesDecrypt(bytes, "<AES_KEY>", 256);
                 string json = Encoding.UTF8.GetString(decript);
                 ftpResult.userInfo = JsonHelper.DeserializeObject<UserInfoData>(json);
 
