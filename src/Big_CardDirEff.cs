@@ -39,7 +39,7 @@ public class Big_CardDirEff_B : CObject
         _particle.Play();
         // Picks one of six merge sounds starting at CV_MERGE1, so that clip and the next five must
         // be consecutive in SoundClip.
-        UnitySingleton<SoundManager>.Instance.PlayEFT(SoundClip.CV_MERGE1 + Random.Range(0,6), 1);
+        UnitySingleton<SoundManager>.Instance.PlayEFT(SoundClip.FIRE_1 + Random.Range(0,6), 1);
         // The effect returns to the pool only once the particles finish, so a looping system would
         // never return it.
         while(_particle.isPlaying)
@@ -87,7 +87,7 @@ public class Big_CardDirEff_G : CObject
 
     IEnumerator Wait()
     {
-        UnitySingleton<SoundManager>.Instance.PlayEFT(SoundClip.CV_MERGE1 + Random.Range(0,6),1);
+        UnitySingleton<SoundManager>.Instance.PlayEFT(SoundClip.FIRE_1 + Random.Range(0,6),1);
         _particle.Play();
         while(_particle.isPlaying)
         {
@@ -127,7 +127,7 @@ public class Big_CardDirEff_R : CObject
     {
         // This variant plays its sound before the object is activated; the others play it inside
         // Wait.
-        UnitySingleton<SoundManager>.Instance.PlayEFT(SoundClip.CV_MERGE1 + Random.Range(0, 6),1);
+        UnitySingleton<SoundManager>.Instance.PlayEFT(SoundClip.FIRE_1 + Random.Range(0, 6),1);
         _gameobject.SetActive(true); 
         StartCoroutine(Wait());
     }

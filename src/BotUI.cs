@@ -452,7 +452,7 @@ public class BotUI : UnitySingleton<BotUI>
     /// <param name="now"></param>
     /// <param name="speed"></param>
     /// <param name="delay"></param>
-    public void DownLobbyIcon(bool now, float speed,bool delay = false)
+    public void DownLobbyIcon(bool now, float speed = 3f,bool delay = false)
     {
         // The tint changes at once, even when the slide itself is delayed or animated.
         _btnBgSpr.color = _btnBgColor[1];
@@ -514,7 +514,7 @@ public class BotUI : UnitySingleton<BotUI>
         _lobbyIcons.transform.localPosition = end;
         _lobbyIconUpDownProc = null;
     }
-    public void UpLobbyIcon(bool now, float speed)
+    public void UpLobbyIcon(bool now = false, float speed = 3f)
     {
         _btnBgSpr.color = _btnBgColor[0];
         if (now)
@@ -580,7 +580,7 @@ public class BotUI : UnitySingleton<BotUI>
         popup.PopupText = string.Format(DataManager.Instance.GetGameText("gamemodechange"), _moveCount);
         popup.onPopupMessage = (popupBase) =>
         {
-            if (popupBase.popupParam.msg == UIPopupMsg.OK)
+            if (popupBase.popupParam.msg == UIPopupMsg.Ok)
             {
                 switch (AppManager.Instance.UserOption.game_mode)
                 {
@@ -623,7 +623,7 @@ public class BotUI : UnitySingleton<BotUI>
     /// objects; it only refreshes the counts and replays the group animation, which is expected to
     /// turn them back on.
     /// </summary>
-    public void SwitchItemIcons(bool value)
+    public void SwitchItemIcons(bool value = true)
     {
         if(false == value)
         {
@@ -895,7 +895,7 @@ public class BotUI : UnitySingleton<BotUI>
                 // The popup is closed before the result is handled, so any follow-up popup opens
                 // on top.
                 UIPopupBase.Pop(popupBase);
-                if (popupBase.popupParam.msg == UIPopupMsg.OK)
+                if (popupBase.popupParam.msg == UIPopupMsg.Ok)
                 {
                     _stageManager._adsBalloon.Stop();
                     _cardManager.SwitchKSpr(false, true);
@@ -982,7 +982,7 @@ public class BotUI : UnitySingleton<BotUI>
             popup.onPopupMessage = (popupBase) =>
             {
                 UIPopupBase.Pop(popupBase);
-                if (popupBase.popupParam.msg == UIPopupMsg.OK)
+                if (popupBase.popupParam.msg == UIPopupMsg.Ok)
                 {
                     // 이어하기 팝업으로 코인 1이상, 열린 식당이 최대식당이 아니지만 안쓰려하는 사람도 있을것이다.
                     if (_stageManager._coin > 0 && UICookingTower.Instance.IsExistNextRestaurant)
@@ -1049,7 +1049,7 @@ public class BotUI : UnitySingleton<BotUI>
         var popup = UIPopupBase.Push("ui_popup_record");
         popup.onPopupMessage = (popupBase) =>
         {
-            if (popupBase.popupParam.msg == UIPopupMsg.OK)
+            if (popupBase.popupParam.msg == UIPopupMsg.Ok)
             {
             }
             else if (popupBase.popupParam.msg == UIPopupMsg.Custom)
@@ -1108,7 +1108,7 @@ public class BotUI : UnitySingleton<BotUI>
         popup.onPopupMessage = (popupBase) =>
         {
             UIPopupBase.Pop(popupBase);
-            if (popupBase.popupParam.msg == UIPopupMsg.OK)
+            if (popupBase.popupParam.msg == UIPopupMsg.Ok)
             {
             }
             else if (popupBase.popupParam.msg == UIPopupMsg.Custom)
@@ -1139,7 +1139,7 @@ public class BotUI : UnitySingleton<BotUI>
         popup.onPopupMessage = (popupBase) =>
         {
             UIPopupBase.Pop(popupBase);
-            if (popupBase.popupParam.msg == UIPopupMsg.OK)
+            if (popupBase.popupParam.msg == UIPopupMsg.Ok)
             {
             }
             else if (popupBase.popupParam.msg == UIPopupMsg.Custom)
@@ -1156,7 +1156,7 @@ public class BotUI : UnitySingleton<BotUI>
         popup.onPopupMessage = (popupBase) =>
         {
             UIPopupBase.Pop(popupBase);
-            if (popupBase.popupParam.msg == UIPopupMsg.OK)
+            if (popupBase.popupParam.msg == UIPopupMsg.Ok)
             {
             }
             else if (popupBase.popupParam.msg == UIPopupMsg.Custom)

@@ -232,7 +232,7 @@ public class CCardDeck : MonoBehaviour
 
                             // Reads the captured popup rather than the callback argument; both
                             // refer to the same popup instance.
-                            if (popup.popupParam.msg == MESSAGE.OK)
+                            if (popup.popupParam.msg == UIPopupMsg.Ok)
                             {
 
                                 // Looked up by tag instead of CurrentPopup, because the confirm
@@ -263,7 +263,7 @@ public class CCardDeck : MonoBehaviour
                     {
                         UIPopupBase.Pop(popupBase);
 
-                        if (freePopup.popupParam.msg == MESSAGE.OK)
+                        if (freePopup.popupParam.msg == UIPopupMsg.Ok)
                         {
                             // ageofsolitair 구매
                             Application.OpenURL(UnitySingleton<AppManager>.Instance._ageofsolitaireUrl);

@@ -138,7 +138,7 @@ public class CardDirect : MonoBehaviour
 
         // The three pop pools are taken to follow CARDPOP_TYPEA consecutively in POOL_NAME;
         // Range(0, 3) picks one of them.
-        UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDPOP_TYPEA + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
+        UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDDIREFF_R + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
         _moveTransform.gameObject.SetActive( false );
 
         // Called only after the card is hidden, so the manager sees this card as finished.
@@ -225,7 +225,7 @@ public class CardDirect : MonoBehaviour
             yield return null;
         }
 
-        UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDPOP_TYPEA + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
+        UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDDIREFF_R + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
         _moveTransform.gameObject.SetActive( false );
 
         UnitySingleton<CardManager>.Instance.CheckDirectComplete();
@@ -362,7 +362,7 @@ public class CardDirect : MonoBehaviour
 
         // Only every fourth card number shows a pop, to limit the effect count.
         if ( _card._cardNum % 4 == 0 )
-            UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDPOP_TYPEA + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
+            UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDDIREFF_R + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
 
         _moveTransform.gameObject.SetActive( false );
 
@@ -370,7 +370,7 @@ public class CardDirect : MonoBehaviour
         // before reporting completion.
         if ( index == 3 && _card._cardNum == 1 )
         {
-            UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDPOP_TYPEA + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
+            UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDDIREFF_R + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
 
             fs = 0;
             while ( fs < 0.5f )
@@ -465,7 +465,7 @@ public class CardDirect : MonoBehaviour
             yield return null;
         }
 
-        UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDPOP_TYPEA + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
+        UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDDIREFF_R + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
         _moveTransform.gameObject.SetActive( false );
 
         UnitySingleton<CardManager>.Instance.CheckDirectComplete();

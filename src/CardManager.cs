@@ -520,7 +520,7 @@ public class CardManager : UnitySingleton<CardManager>
 
     #region Menu
 
-    public void MenuProc(bool value, float speed)
+    public void MenuProc(bool value, float speed = 10f)
     {
         StartCoroutine(MenuAlphaProc(value, speed));
     }
@@ -2821,7 +2821,7 @@ public class CardManager : UnitySingleton<CardManager>
         ReleaseAllComboCard();
         _stageManager._adsBalloon.Stop();
         SwitchAllBackCardSpr(false);
-        _gameDirectAudioSrc = UnitySingleton<SoundManager>.Instance.PlayETCBGM(UnitySingleton<SoundManager>.Instance.GetSoundData(SoundClip.CARD_DIRECT.ToString()).clip);
+        _gameDirectAudioSrc = UnitySingleton<SoundManager>.Instance.PlayETCBGM(UnitySingleton<SoundManager>.Instance.GetSoundData(SoundClip.CARD_DIRECT.ToString()).clip, false);
         _stageManager.SetGameStatus(GAME_STATUS.CARD_DIRECT);
         _directCompleteIndex = 0;
         _directComplete = false;

@@ -138,11 +138,11 @@ public class DataManager : UnitySingleton<DataManager>
         // Red falls through to default, so any value other than Blue uses the red components.
         switch (color)
         {
-            case CARD_NUMBER_COLOR.Blue:
+            case CARD_NUMBER_COLOR.BLACK:
                 // Table components are 0–255 bytes scaled to Unity's 0–1 range. For example, 255
                 // becomes 1.0 and 128 becomes about 0.502.
                 return new Color((float)property.br / 255, (float)property.bg / 255, (float)property.bb / 255, 1);
-            case CARD_NUMBER_COLOR.Red:
+            case CARD_NUMBER_COLOR.RED:
 
             default:
                 return new Color((float)property.rr / 255, (float)property.rg / 255, (float)property.rb / 255, 1);

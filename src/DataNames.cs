@@ -366,7 +366,7 @@ public enum UIPopupTween
 }
 public enum UIPopupMsg
 {
-	Ok, Cancel, Custom
+	Ok, Cancel, Custom, Close, None
 }
 
 public enum AppLanguage
@@ -626,6 +626,7 @@ public enum AppEventType
 	CoinChange,
 	StarChange,
 	FontChange,
+	MENU_ZERO,
 }
 
 public enum AppScene
@@ -645,3 +646,24 @@ public enum CARD_PARENT_POS
 }
 
 public delegate void OnCookingEventDelegate(CookingEvent event_msg);
+
+public static class CONFIG
+{
+	/// <summary>
+	/// Main-mission categories counted on a win (ExportMainMission.category). The other categories
+	/// are counted with plain numbers: 1 wins, 2 days played, 3 rewarded ads, 7 minutes played,
+	/// 8 shuffles, 9 hints, 10 undos.
+	/// </summary>
+	public enum MISSION
+	{
+		Breakfast = 4,
+		Night = 5,
+		COOKIE = 11,
+		DOG = 12,
+		CUPCAKE = 13,
+		CAT = 14,
+		FLOWER = 15,
+		CLASSIC = 16,
+		SIMPLE = 17,
+	}
+}

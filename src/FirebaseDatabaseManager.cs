@@ -84,6 +84,7 @@ public class FirebaseDatabaseManager : UnitySingleton<FirebaseDatabaseManager>
 
 
     public string _calteTecPage { get; private set; }
+    public string _stickyHandsPage { get; private set; } = "https://apps.example/details?id=com.example.stickyhands";
     public List<int> _menuPrice { get; private set; }
 
     public List<int> _cardDeckPrice { get; private set; }

@@ -73,7 +73,7 @@ public class IngameUIController : UnitySingleton<IngameUIController>
 
     }
 
-    public void MenuProc(bool value, float speed)
+    public void MenuProc(bool value, float speed = 10f)
     {
        // Each call starts a new coroutine without stopping an earlier one, so overlapping fades
        // all write the same label alpha.
@@ -110,7 +110,7 @@ public class IngameUIController : UnitySingleton<IngameUIController>
         _tapToPlayLabel.alpha = end;
     }
 
-    public void SwitchTabToPlay(bool value)
+    public void SwitchTabToPlay(bool value = true)
     {
         _tapToPlay.SetActive(value);
     }

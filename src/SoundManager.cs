@@ -290,7 +290,7 @@ public sealed class SoundManager : UnitySingleton<SoundManager>
         return audioSourceEFTLoop;
     }
 
-    public AudioSource PlayBGM(SoundClip clip, bool loop, float volume = 1f, float delay = 0f)
+    public AudioSource PlayBGM(SoundClip clip, bool loop = true, float volume = 1f, float delay = 0f)
     {
         return PlayBGM(clip.ToString(), loop, volume, delay);
     }

@@ -942,7 +942,7 @@ public class StageManager : StateMachineBase
         UnitySingleton<BotUI>.Instance.SwitchItemIcons(true);
     }
 
-    public void SetStartTime(float time)
+    public void SetStartTime(float time = 0f)
     {
         _gameTime = time;
     }

@@ -269,7 +269,7 @@ public class TopUI : UnitySingleton<TopUI>
     /// <summary>
     /// Pause and timer show in play, the screenshot button only when they are hidden.
     /// </summary>
-    public void SwitchTopBtns(bool value)
+    public void SwitchTopBtns(bool value = true)
     {
         _pauseObj.SetActive(value);
         _gameTimeObj.SetActive(value);

@@ -446,7 +446,7 @@ public class UICookingTower : MonoBehaviour
 
         switch (event_type)
         {
-            case AppEventType.CoinUpdate:
+            case AppEventType.CoinChange:
                 RefreshCookingTown();
                 break;
             case AppEventType.FontChange:
@@ -679,7 +679,7 @@ public class UICookingTower : MonoBehaviour
         SetCameraZoomInFocus(store.trans_cache, duration, ZoomScaleStore);
     }
 
-    public void SetCameraZoomIn(bool zoom_in, bool immediate, float duration = 0.25f)
+    public void SetCameraZoomIn(bool zoom_in, bool immediate = false, float duration = 0.25f)
     {
         ZoomIn = zoom_in;
 

@@ -250,7 +250,7 @@ public class UIPopupDatasync : UIPopupBase
 		popup.onPopupMessage = (popupBase) =>
 		{
 			UIPopupBase.Pop(popupBase);
-			if(popupBase.popupParam.msg == UIPopupMsg.OK)
+			if(popupBase.popupParam.msg == UIPopupMsg.Ok)
 			{
 				FtpUploadUserData();
 			}
@@ -275,7 +275,7 @@ public class UIPopupDatasync : UIPopupBase
 		popup.onPopupMessage = (popupBase) =>
 		{
 			UIPopupBase.Pop(popupBase);
-			if(popupBase.popupParam.msg == UIPopupMsg.OK)
+			if(popupBase.popupParam.msg == UIPopupMsg.Ok)
 			{
 				// The server copy replaces local data and is saved before the screen is redrawn.
 				appManager.UserInfoLoadData(serverUserInfo);

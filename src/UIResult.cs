@@ -1423,7 +1423,7 @@ public class UIResult : UnitySingleton<UIResult>
             popup.onPopupMessage = (popupBase) =>
             {
                 UIPopupBase.Pop(popupBase);
-                if (popupBase.popupParam.msg == PopupParam.POPUP_BTN_MSG.OK)
+                if (popupBase.popupParam.msg == UIPopupMsg.Ok)
                 {
                     UnitySingleton<AdsManager>.Instance.ShowAds((value) =>
                     {

@@ -22,6 +22,20 @@ public static class UtilityTools {
         return index;
     }
 
+    public static void SetPositionX(this Transform trans, float x)
+    {
+        Vector3 pos = trans.position;
+        pos.x = x;
+        trans.position = pos;
+    }
+
+    public static void SetLocalPositionY(this Transform trans, float y)
+    {
+        Vector3 pos = trans.localPosition;
+        pos.y = y;
+        trans.localPosition = pos;
+    }
+
     public static void DestroyChild(Transform trans)
     {
         // Walks backwards so the remaining indexes stay valid if a child leaves the hierarchy

@@ -12,6 +12,8 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 
 		public static float Min(float a, float b) { return a < b ? a : b; }
+
+		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 
 		public static int Min(params int[] values)

@@ -9,7 +9,7 @@ namespace UnityEngine
 		public float z;
 		public float w;
 
-		public Quaternion(float x, float y, float z, float w)
+		private Quaternion(float x, float y, float z, float w)
 		{
 			this.x = x;
 			this.y = y;
@@ -29,36 +29,6 @@ namespace UnityEngine
 		}
 
 		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-		// Angles in [0, 360), the inverse of Euler.
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				double m12 = 2.0 * (y * z - w * x);
-				double ax, ay, az;
-				if (System.Math.Abs(m12) < 0.99999)
-				{
-					ax = System.Math.Asin(-m12);
-					ay = System.Math.Atan2(2.0 * (x * z + w * y), 1.0 - 2.0 * (x * x + y * y));
-					az = System.Math.Atan2(2.0 * (x * y + w * z), 1.0 - 2.0 * (x * x + z * z));
-				}
-				else
-				{
-					ax = m12 < 0 ? System.Math.PI / 2 : -System.Math.PI / 2;
-					ay = System.Math.Atan2(-2.0 * (x * z - w * y), 1.0 - 2.0 * (y * y + z * z));
-					az = 0.0;
-				}
-				return new Vector3(Degrees(ax), Degrees(ay), Degrees(az));
-			}
-		}
-
-		private static float Degrees(double rad)
-		{
-			double d = rad * 180.0 / System.Math.PI % 360.0;
-			if (d < 0) d += 360.0;
-			return (float)d;
-		}
 
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 

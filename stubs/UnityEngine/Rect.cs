@@ -26,12 +26,11 @@ namespace UnityEngine
 
 		public float x { get { return _x; } set { _x = value; } }
 		public float y { get { return _y; } set { _y = value; } }
-		public float width { get { return _width; } set { _width = value; } }
-		public float height { get { return _height; } set { _height = value; } }
+		public float width { get { return _width; } }
+		public float height { get { return _height; } }
 
-		// Setting a min moves that edge and keeps the opposite one, as in Unity.
-		public float xMin { get { return _x; } set { float xMax0 = xMax; _x = value; _width = xMax0 - _x; } }
-		public float xMax { get { return _x + _width; } set { _width = value - _x; } }
-		public float yMin { get { return _y; } set { float yMax0 = _y + _height; _y = value; _height = yMax0 - _y; } }
+		public float xMin { get { return _x; } }
+		public float xMax { get { return _x + _width; } }
+		public float yMin { get { return _y; } }
 	}
 }

@@ -13,6 +13,7 @@ namespace UnityEngine
 		}
 
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
+		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
 		public float sqrMagnitude { get { return x * x + y * y; } }
 
@@ -21,7 +22,6 @@ namespace UnityEngine
 			return (float)System.Math.Sqrt((a - b).sqrMagnitude);
 		}
 
-		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 
 		// Unity converts both ways implicitly; z is dropped or set to 0.

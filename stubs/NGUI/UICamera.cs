@@ -1,0 +1,222 @@
+// Stand-in for NGUI's UICamera (and its BetterList): the UI cameras, the touch being processed, and the
+// delivery of OnPress / OnClick / OnDrag messages to a GameObject. There is no raycasting: the host names
+// the object it taps through the stand-in-only Click / Drag helpers.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+	public class MouseOrTouch
+	{
+		public Vector2 pos;
+		public Vector2 totalDelta;
+		public GameObject pressed;
+	}
+
+	// Enabled UI cameras.
+	public static BetterList<UICamera> list = new BetterList<UICamera>();
+	// Touches being processed; headless there is at most the one a Click / Drag makes.
+	public static List<MouseOrTouch> activeTouches = new List<MouseOrTouch>();
+	// The touch whose messages are being delivered; null outside them.
+	public static MouseOrTouch currentTouch;
+
+	static UICamera()
+	{
+		Headless.OnReset += () =>
+		{
+			list = new BetterList<UICamera>();
+			activeTouches.Clear();
+			currentTouch = null;
+		};
+	}
+
+	public bool useMouse = true;
+
+	public Camera cachedCamera
+	{
+		get { return GetComponent<Camera>(); }
+	}
+
+	// Touches that have moved since they were pressed.
+	public static int dragCount
+	{
+		get
+		{
+			int count = 0;
+			for (int i = 0; i < activeTouches.Count; i++)
+			{
+				if (activeTouches[i].totalDelta.sqrMagnitude > 0f)
+				{
+					count++;
+				}
+			}
+			return count;
+		}
+	}
+
+	// The first enabled UI camera whose Camera draws the layer.
+	public static UICamera FindCameraForLayer(int layer)
+	{
+		for (int i = 0; i < list.size; i++)
+		{
+			Camera cam = list[i].cachedCamera;
+			if (cam != null && (cam.cullingMask & (1 << layer)) != 0)
+			{
+				return list[i];
+			}
+		}
+		return null;
+	}
+
+	// Sends funcName to every script on go that has such a method (public or not, no parameter or
+	// one that takes obj), as Unity's SendMessage does; nothing happens if go is inactive.
+	public static void Notify(GameObject go, string funcName, object obj)
+	{
+		if (!NGUITools.GetActive(go))
+		{
+			return;
+		}
+		MonoBehaviour[] scripts = go.GetComponentsInChildren<MonoBehaviour>(true);
+		for (int i = 0; i < scripts.Length; i++)
+		{
+			if (scripts[i] != null && scripts[i].gameObject == go)
+			{
+				Send(scripts[i], funcName, obj);
+			}
+		}
+	}
+
+	// Stand-in only (not NGUI API): a tap on go, as UICamera delivers it: OnPress(true),
+	// OnPress(false), OnClick, with currentTouch set meanwhile.
+	public static void Click(GameObject go)
+	{
+		MouseOrTouch touch = Press(go);
+		try
+		{
+			Notify(go, "OnPress", true);
+			Notify(go, "OnPress", false);
+			Notify(go, "OnClick", null);
+		}
+		finally
+		{
+			Release(touch);
+		}
+	}
+
+	// Stand-in only (not NGUI API): a drag on go by delta: OnPress(true), OnDrag(delta),
+	// OnPress(false), with currentTouch.totalDelta = delta from the drag on.
+	public static void Drag(GameObject go, Vector2 delta)
+	{
+		MouseOrTouch touch = Press(go);
+		try
+		{
+			Notify(go, "OnPress", true);
+			touch.totalDelta = delta;
+			Notify(go, "OnDrag", delta);
+			Notify(go, "OnPress", false);
+		}
+		finally
+		{
+			Release(touch);
+		}
+	}
+
+	private static MouseOrTouch Press(GameObject go)
+	{
+		MouseOrTouch touch = new MouseOrTouch();
+		touch.pressed = go;
+		activeTouches.Add(touch);
+		currentTouch = touch;
+		return touch;
+	}
+
+	private static void Release(MouseOrTouch touch)
+	{
+		activeTouches.Remove(touch);
+		currentTouch = null;
+	}
+
+	private static void Send(MonoBehaviour target, string funcName, object obj)
+	{
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+		{
+			foreach (MethodInfo m in t.GetMethods(flags))
+			{
+				if (m.Name != funcName)
+				{
+					continue;
+				}
+				ParameterInfo[] ps = m.GetParameters();
+				object[] args;
+				if (ps.Length == 0)
+				{
+					args = null;
+				}
+				else if (ps.Length == 1 && (obj == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(obj)))
+				{
+					args = new object[] { obj };
+				}
+				else
+				{
+					continue;
+				}
+				try
+				{
+					m.Invoke(target, args);
+				}
+				catch (TargetInvocationException e)
+				{
+					ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				}
+				return;
+			}
+		}
+	}
+
+	private void OnEnable()
+	{
+		list.Add(this);
+	}
+
+	private void OnDisable()
+	{
+		list.Remove(this);
+	}
+}
+
+// NGUI's growable list with a public size.
+public class BetterList<T>
+{
+	private T[] _buffer = new T[4];
+	public int size;
+
+	public T this[int i]
+	{
+		get { return _buffer[i]; }
+	}
+
+	internal void Add(T item)
+	{
+		if (size == _buffer.Length)
+		{
+			Array.Resize(ref _buffer, size * 2);
+		}
+		_buffer[size++] = item;
+	}
+
+	internal void Remove(T item)
+	{
+		int i = Array.IndexOf(_buffer, item, 0, size);
+		if (i < 0)
+		{
+			return;
+		}
+		size--;
+		Array.Copy(_buffer, i + 1, _buffer, i, size - i);
+		_buffer[size] = default(T);
+	}
+}

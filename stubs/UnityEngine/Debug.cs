@@ -1,0 +1,36 @@
+// Stand-in for Unity's UnityEngine.Debug: log lines go to standard error (stdout is the host's screen);
+// DrawLine/DrawRay draw nothing headless.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static bool isDebugBuild { get { return false; } }
+
+		public static void Log(object message) { Write("", message); }
+
+		public static void Log(object message, Object context) { Write("", message); }
+
+		public static void LogWarning(object message) { Write("Warning: ", message); }
+
+		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
+
+		public static void LogError(object message) { Write("Error: ", message); }
+
+		public static void LogError(object message, Object context) { Write("Error: ", message); }
+
+		public static void LogException(Exception exception) { Write("Exception: ", exception); }
+
+		public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
+
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
+
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
+
+		static void Write(string kind, object message)
+		{
+			Console.Error.WriteLine(kind + (message == null ? "Null" : message.ToString()));
+		}
+	}
+}
