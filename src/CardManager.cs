@@ -1080,14 +1080,14 @@ public class CardManager : UnitySingleton<CardManager>
                     // Every card is face down except the last one of each line.
                     if (base1 < _cardLineCount[line] - 1)
                     {
-                        card.SetStatus(CARD_STATUS.BACK, CARD_POSITION.BOTTOM, (CARD_LINE)line);
+                        card.SetStatus(CARD_STATUS.BACK, CARD_POSITION.BOTTOM, (CARD_LINE)line, false);
                         card.SetActiveCard(false);
                         card.SetDepth(card._depth, true);
                     }
 
                     else
                     {
-                        card.SetStatus(CARD_STATUS.FRONT, CARD_POSITION.BOTTOM, (CARD_LINE)line);
+                        card.SetStatus(CARD_STATUS.FRONT, CARD_POSITION.BOTTOM, (CARD_LINE)line, false);
                         card.SetActiveCard(true);
                         card.SetDepth(card._depth, true);
                     }
@@ -1212,14 +1212,14 @@ public class CardManager : UnitySingleton<CardManager>
                     card = _cardBaseList[randomList];
                     if (base1 < _cardLineCount[line] - 1)
                     {
-                        card.SetStatus(CARD_STATUS.BACK, CARD_POSITION.BOTTOM, (CARD_LINE)line);
+                        card.SetStatus(CARD_STATUS.BACK, CARD_POSITION.BOTTOM, (CARD_LINE)line, false);
                         card.SetActiveCard(false);
                         card.SetDepth(card._depth, true);
                     }
 
                     else
                     {
-                        card.SetStatus(CARD_STATUS.FRONT, CARD_POSITION.BOTTOM, (CARD_LINE)line);
+                        card.SetStatus(CARD_STATUS.FRONT, CARD_POSITION.BOTTOM, (CARD_LINE)line, false);
                         card.SetActiveCard(true);
                         card.SetDepth(card._depth, true);
                     }

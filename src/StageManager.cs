@@ -955,7 +955,7 @@ public class StageManager : StateMachineBase
         _comboStar = 0;
         _comboRun = 0;
 
-        UnitySingleton<TopUI>.Instance.RefreshCoin();
+        UnitySingleton<TopUI>.Instance.RefreshCoin(false);
     }
 
     /// <summary>

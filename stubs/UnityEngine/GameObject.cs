@@ -85,6 +85,11 @@ namespace UnityEngine
 						AddComponent(t);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c._go = this;
+			// Unity's serializer gives a scene or prefab component's serialized strings "", not null.
+			if (_blank)
+				foreach (FieldInfo f in componentType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					if (f.FieldType == typeof(string) && !f.IsInitOnly && f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+						f.SetValue(c, "");
 			_components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)

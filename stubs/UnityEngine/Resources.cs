@@ -132,7 +132,8 @@ namespace UnityEngine
 	// Reads a prefab description (see the stand-in notes):
 	//   line 1               root component type names
 	//   child/path: Types    a child with components ("!inactive" makes it inactive)
-	//   Type.field = path    a serialized field of a root component set to that child (GameObject or component)
+	//   [child/]Type.field = path  a serialized field of a component of the root (or of that child) set to
+	//                        the object at path (GameObject or component)
 	//   # comment
 	internal static class Prefab
 	{
@@ -163,11 +164,13 @@ namespace UnityEngine
 				{
 					string left = line.Substring(0, eq).Trim();
 					int dot = left.LastIndexOf('.');
-					Type type = Resolve(left.Substring(0, dot));
+					int slash = left.LastIndexOf('/', dot);
+					GameObject ownerGo = slash < 0 ? root : root._transform.Find(left.Substring(0, slash))._go;
+					Type type = Resolve(left.Substring(slash + 1, dot - slash - 1));
 					string fieldName = left.Substring(dot + 1);
-					Component owner = root.FindComponent(type);
+					Component owner = ownerGo.FindComponent(type);
 					if (owner is null)
-						throw new FormatException("Prefab " + name + ": the root has no " + type.Name + " for '" + line + "'");
+						throw new FormatException("Prefab " + name + ": " + ownerGo.name + " has no " + type.Name + " for '" + line + "'");
 					FieldInfo field = FindField(type, fieldName);
 					if (field == null)
 						throw new FormatException("Prefab " + name + ": " + type.Name + " has no field " + fieldName);

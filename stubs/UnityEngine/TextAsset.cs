@@ -24,5 +24,10 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(_bytes, skip, _bytes.Length - skip);
 			}
 		}
+
+		public override string ToString()
+		{
+			return text;
+		}
 	}
 }

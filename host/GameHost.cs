@@ -1,0 +1,186 @@
+// The host's core, shared by Program and the tests: starts the game on the stand-in engine and
+// runs one command line at a time, returning what it printed. Time only moves on commands.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class GameHost
+{
+	public static bool Stopped { get; private set; }
+
+	public static string Start(string dataDir, int scene = 0) => Capture(() =>
+	{
+		Stopped = false;
+		Headless.Reset(dataDir);
+		Scenes.Register();
+		SceneManager.LoadScene(scene);
+		Headless.Step();
+	});
+
+	public static string Run(string commandLine)
+	{
+		var words = Split(commandLine);
+		if (words.Count == 0 || words[0].StartsWith("#"))
+			return "";
+		return Capture(() => Execute(words[0], words.Skip(1).ToArray()));
+	}
+
+	static void Execute(string command, string[] a)
+	{
+		switch (command)
+		{
+			case "wait": Headless.StepSeconds(Parse<float>(Arg(a, 0))); break;
+			case "frames": Headless.Step(Parse<int>(Arg(a, 0))); break;
+			case "click": var target = Find(Arg(a, 0)); Act(() => UICamera.Click(target)); break;
+			case "send": var receiver = Find(Arg(a, 0)); Act(() => Send(receiver, Arg(a, 1), a.Length > 2 ? a[2] : null)); break;
+			case "key": var key = Parse<KeyCode>(Arg(a, 0)); Act(() => Headless.SetKeyDown(key)); Headless.Step(); break; // down, then up
+			case "tree": Console.Write(Tree(a.Length > 0 ? new[] { Find(a[0]).transform } : Roots(), 0)); break;
+			case "net": Headless.InternetReachable = Arg(a, 0) == "on"; break;
+			case "push": var data = a.Select(kv => kv.Split('=', 2)).ToDictionary(kv => kv[0], kv => kv.Length > 1 ? kv[1] : "");
+				Act(() => Firebase.Messaging.FirebaseMessaging.Deliver(data)); break;
+			case "pause": case "resume": Act(() => Headless.SendApplicationPause(command == "pause")); break;
+			case "quit": Headless.SendApplicationQuit(); Stopped = true; break;
+			default: throw new CommandError($"unknown command '{command}' (wait, frames, click, send, key, tree, net, push, pause, resume, quit)");
+		}
+	}
+
+	// Does one input, then lets one frame pass, as a tap or key press takes a frame on the device.
+	static void Act(Action input)
+	{
+		try { input(); }
+		catch (Exception e) when (e is not CommandError) { Report(e); }
+		Headless.Step();
+	}
+
+	// Calls the method a button binding names (EventDelegate / SendMessage) on the object's
+	// components, with the argument parsed to the parameter's type.
+	static void Send(GameObject go, string method, string arg)
+	{
+		int given = arg == null ? 0 : 1;
+		foreach (var component in Scripts(go))
+		{
+			var m = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !p.IsOptional) <= given && x.GetParameters().Length >= given);
+			if (m == null)
+				continue;
+			var args = m.GetParameters().Select((p, i) => i < given ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
+			if (m.Invoke(component, args) is IEnumerator routine)
+				component.StartCoroutine(routine);
+			return;
+		}
+		throw new CommandError($"no component of '{go.name}' has a method {method} taking {given} argument(s)");
+	}
+
+	static T Parse<T>(string text) => (T)Parse(text, typeof(T));
+
+	static object Parse(string text, Type type)
+	{
+		try { return type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture); }
+		catch (Exception) { throw new CommandError($"'{text}' is not a {type.Name}"); }
+	}
+
+	static string Arg(string[] a, int i) => i < a.Length ? a[i] : throw new CommandError("missing argument");
+
+	sealed class CommandError : Exception
+	{
+		public CommandError(string message) : base(message) { }
+	}
+
+	// Finds an active object by its path from the roots (the scene's and DontDestroyOnLoad's).
+	static GameObject Find(string path)
+	{
+		var names = path.Trim('/').Split('/');
+		var level = Roots();
+		Transform found = null;
+		foreach (var name in names)
+		{
+			found = level.FirstOrDefault(t => t.name == name);
+			if (found == null)
+				throw new CommandError($"no active object '{path}'");
+			level = Children(found);
+		}
+		return found.gameObject;
+	}
+
+	static IEnumerable<Transform> Roots() =>
+		UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+
+	static IEnumerable<MonoBehaviour> Scripts(GameObject go) =>
+		go.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == go);
+
+	static IEnumerable<Transform> Children(Transform t) =>
+		Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.gameObject.activeSelf);
+
+	// The screen: the active hierarchy, with what each label says and each sprite shows.
+	static string Tree(IEnumerable<Transform> level, int depth)
+	{
+		var sb = new StringBuilder();
+		foreach (var t in level)
+		{
+			sb.Append(' ', depth * 2).Append(t.name);
+			foreach (var widget in Scripts(t.gameObject).Where(c => c.enabled))
+			{
+				if (widget is UILabel label && !string.IsNullOrEmpty(label.text))
+					sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+				else if (widget is UISprite sprite && !string.IsNullOrEmpty(sprite.spriteName))
+					sb.Append(" [").Append(sprite.spriteName).Append(']');
+			}
+			sb.AppendLine().Append(Tree(Children(t), depth + 1));
+		}
+		return sb.ToString();
+	}
+
+	// Runs an action with the console captured; an exception is printed, not thrown.
+	static string Capture(Action action)
+	{
+		var output = new StringWriter();
+		TextWriter stdout = Console.Out, stderr = Console.Error;
+		Console.SetOut(output);
+		Console.SetError(output);
+		try { action(); }
+		catch (CommandError e) { Console.WriteLine("error: " + e.Message); }
+		catch (Exception e) { Report(e); }
+		finally
+		{
+			Console.SetOut(stdout);
+			Console.SetError(stderr);
+		}
+		return output.ToString();
+	}
+
+	// An exception from game code: its type, message and the top of its stack.
+	static void Report(Exception e)
+	{
+		if (e is TargetInvocationException && e.InnerException != null)
+			e = e.InnerException;
+		Console.WriteLine("exception: " + string.Join("\n", e.ToString().Split('\n').Take(6)));
+	}
+
+	// Splits a command line into words; double quotes keep spaces ("UI Root").
+	static List<string> Split(string line)
+	{
+		var words = new List<string>();
+		var word = new StringBuilder();
+		bool quoted = false, any = false;
+		foreach (char c in line)
+		{
+			if (c == '"') { quoted = !quoted; any = true; }
+			else if (char.IsWhiteSpace(c) && !quoted)
+			{
+				if (any) words.Add(word.ToString());
+				word.Clear();
+				any = false;
+			}
+			else { word.Append(c); any = true; }
+		}
+		if (any) words.Add(word.ToString());
+		return words;
+	}
+}

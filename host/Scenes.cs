@@ -1,0 +1,140 @@
+// The scene table: what each scene file of the game held, written as code (scene files are not
+// in the first commit). Objects made here are blank art: a missing child or concrete component
+// that the code looks up appears on demand, so only what that rule can't give is listed: the
+// objects found by name or type, abstract lookups, inactive children, tags and serialized fields.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scenes
+{
+	public const int UILayer = 5;
+
+	public static void Register()
+	{
+		Headless.RegisterScene(0, "Intro", Fresh(Intro));
+		Headless.RegisterScene(1, "Lobby", Fresh(Lobby));
+		Headless.RegisterScene(2, "GameGui", Fresh(GameGui));
+	}
+
+	static Action Fresh(Action build) => () => { made.Clear(); build(); };
+
+	// Title screen: IntroScene's OnAwake takes the existing UI root through NGUITools.CreateUI.
+	static void Intro()
+	{
+		UIRootWithCamera();
+		Make("UI Root/ui_title/title", typeof(Animation));
+		Make("IntroScene", typeof(IntroScene));
+	}
+
+	// The lobby and the game screen. Awake runs once the build is done, root by root and depth
+	// first in the order made here, so StageManager and BotUI come before the Awakes that find them.
+	static void Lobby()
+	{
+		Make("StageManager", typeof(StageManager));
+		UIRootWithCamera();
+		Make("UI Root/TopPanel", typeof(UIPanel), typeof(TopUI));
+		Make("UI Root/BotUI", typeof(BotUI));
+
+		var anim = Make("UI Root/CardParent", typeof(Animation)).GetComponent<Animation>();
+		foreach (var clip in new[] { "UICardBgDown", "UICardBgUp" })
+			anim.AddClip(new AnimationClip { name = clip }, clip);
+		Make("UI Root/CardParent/BG/DropObj", typeof(Animation));
+		Make("UI Root/CardParent/BG/DropObj/DropBtn", typeof(UISprite), typeof(BoxCollider2D));
+		Make("UI Root/CardParent/BG/AdsBalloon/Balloon", typeof(Animator));
+		Make("UI Root/CardParent/BG/AdsBalloon/Balloon/Bear", typeof(UI2DSprite));
+		Make("UI Root/CardParent/BG/AdsBalloon", typeof(AudioSource), typeof(AdsBalloon));
+		Make("UI Root/CardParent/UITopPos");
+		Inactive(Make("UI Root/CardParent/NewUITopPos/nomorehint", typeof(UILabel)));
+		Inactive(Make("UI Root/CardParent/TutorialManager/Popup"));
+		Make("UI Root/CardParent/TutorialManager", typeof(TutorialManager));
+
+		const string cards = "UI Root/CardParent/CardManager";
+		Make(cards + "/BackCard/Back", typeof(UISprite), typeof(BoxCollider2D), typeof(AppearCard));
+		for (int i = 1; i <= 3; i++)
+			Make(cards + "/AppearCard/Pos" + i);
+		for (int i = 1; i <= 4; i++)
+			CardBase(cards + "/u" + i, "UpBase", INDEX_KIND.RESULT_1 + i - 1, CARD_LINE.NONE);
+		for (int i = 1; i <= 7; i++)
+			CardBase(cards + "/" + i, "BotBase", INDEX_KIND.BOT_1 + i - 1, CARD_LINE.ONE + i - 1);
+		Make(cards, typeof(UIWidget), typeof(AudioSource), typeof(CardManager))
+			.GetComponent<CardManager>()._tutorialComboAni = new AnimationClip { name = "comboAni" };
+
+		Make("UI Root/IngameUI/TouchToStart", typeof(UILabel), typeof(BoxCollider2D), typeof(StartCheck))
+			.GetComponent<UILabel>().text = "Touch to Start";
+		Inactive(Make("UI Root/IngameUI/NewGamePanel"));
+		Make("UI Root/IngameUI", typeof(IngameUIController));
+
+		Inactive(Make("UI Root/WinningStreak/Container/Bg", typeof(Animation)));
+		Make("UI Root/WinningStreak", typeof(UIWinningStreak));
+
+		Make("UI Root/Result", typeof(UIResult));
+		Inactive(Make("UI Root/Result/UIObject", typeof(Animation)));
+		Make("UI Root/Result/UIObject/BG", typeof(BoxCollider2D), typeof(ClickResultBG));
+
+		Make("UI Root/MenuPurchase", typeof(MenuPurchase));
+
+		// GameWin draws five different guests from its serialized list on each win.
+		var guests = new List<CookGuest>();
+		for (int i = 1; i <= 5; i++)
+		{
+			Make("UI Root/GameWin/Guests/Guest" + i + "/center", typeof(Animator));
+			guests.Add(Make("UI Root/GameWin/Guests/Guest" + i, typeof(CookGuest)).GetComponent<CookGuest>());
+		}
+		Inactive(Make("UI Root/GameWin/GameWin", typeof(Animator)));
+		Make("UI Root/GameWin", typeof(GameWin)).GetComponent<GameWin>()._guests = guests.ToArray();
+
+		Make("MainScene", typeof(MainScene));
+	}
+
+	// Developer test scene (TestNohScript, TestCameraEffect); nothing in the game loads it first.
+	static void GameGui()
+	{
+		var camera = Make("Main Camera", typeof(Camera), typeof(TestCameraEffect));
+		UIRootWithCamera();
+		Make("UI Root/btn", typeof(UISprite), typeof(BoxCollider2D));
+		Make("TestNohScript", typeof(TestNohScript)).GetComponent<TestNohScript>()._camera = camera.GetComponent<Camera>();
+	}
+
+	// NGUI's root on the UI layer with its panel and event camera, as NGUI's own menu makes it.
+	static void UIRootWithCamera()
+	{
+		Make("UI Root", typeof(UIRoot), typeof(UIPanel)).layer = UILayer;
+		Make("UI Root/Camera", typeof(Camera), typeof(UICamera)).GetComponent<Camera>().cullingMask = 1 << UILayer;
+	}
+
+	// A card slot: a dragged card reads the tag of the slot it drops on; Awake reads the index.
+	static void CardBase(string path, string tag, INDEX_KIND index, CARD_LINE line)
+	{
+		var go = Make(path, typeof(UISprite), typeof(BoxCollider2D), typeof(CardBasePos));
+		go.tag = tag;
+		var slot = go.GetComponent<CardBasePos>();
+		slot._indexKind = index;
+		slot._cardLine = line;
+	}
+
+	static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+
+	// Makes the object at a path (its parents too, bare, if not made yet) and adds components.
+	// Children take the parent's layer, as NGUITools.AddChild gives them.
+	static GameObject Make(string path, params Type[] components)
+	{
+		if (!made.TryGetValue(path, out var go) || go == null)
+		{
+			int slash = path.LastIndexOf('/');
+			go = new GameObject(path.Substring(slash + 1));
+			if (slash >= 0)
+			{
+				var parent = Make(path.Substring(0, slash));
+				go.transform.parent = parent.transform;
+				go.layer = parent.layer;
+			}
+			made[path] = go;
+		}
+		foreach (var type in components)
+			go.AddComponent(type);
+		return go;
+	}
+
+	static void Inactive(GameObject go) => go.SetActive(false);
+}
