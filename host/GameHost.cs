@@ -40,6 +40,7 @@ public static class GameHost
 			case "frames": Headless.Step(Parse<int>(Arg(a, 0))); break;
 			case "click": var target = Find(Arg(a, 0)); Act(() => UICamera.Click(target)); break;
 			case "send": var receiver = Find(Arg(a, 0)); Act(() => Send(receiver, Arg(a, 1), a.Length > 2 ? a[2] : null)); break;
+			case "gui": var text = Arg(a, 0); Act(() => Headless.ClickGUIButton(text)); break; // an OnGUI button, by its text
 			case "key": var key = Parse<KeyCode>(Arg(a, 0)); Act(() => Headless.SetKeyDown(key)); Headless.Step(); break; // down, then up
 			case "tree": Console.Write(Tree(a.Length > 0 ? new[] { Find(a[0]).transform } : Roots(), 0)); break;
 			case "net": Headless.InternetReachable = Arg(a, 0) == "on"; break;
@@ -47,7 +48,7 @@ public static class GameHost
 				Act(() => Firebase.Messaging.FirebaseMessaging.Deliver(data)); break;
 			case "pause": case "resume": Act(() => Headless.SendApplicationPause(command == "pause")); break;
 			case "quit": Headless.SendApplicationQuit(); Stopped = true; break;
-			default: throw new CommandError($"unknown command '{command}' (wait, frames, click, send, key, tree, net, push, pause, resume, quit)");
+			default: throw new CommandError($"unknown command '{command}' (wait, frames, click, send, gui, key, tree, net, push, pause, resume, quit)");
 		}
 	}
 
@@ -93,15 +94,18 @@ public static class GameHost
 		public CommandError(string message) : base(message) { }
 	}
 
-	// Finds an active object by its path from the roots (the scene's and DontDestroyOnLoad's).
+	// Finds an active object by its path from the roots (the scene's and DontDestroyOnLoad's);
+	// "name#N" is the N-th active child of that name (cards all share one name).
 	static GameObject Find(string path)
 	{
 		var names = path.Trim('/').Split('/');
 		var level = Roots();
 		Transform found = null;
-		foreach (var name in names)
+		foreach (var step in names)
 		{
-			found = level.FirstOrDefault(t => t.name == name);
+			var name = step.Split('#')[0];
+			int nth = step.Contains('#') ? Parse<int>(step.Split('#')[1]) : 1;
+			found = level.Where(t => t.name == name).Skip(nth - 1).FirstOrDefault();
 			if (found == null)
 				throw new CommandError($"no active object '{path}'");
 			level = Children(found);

@@ -54,7 +54,7 @@ public static class Scenes
 		for (int i = 1; i <= 3; i++)
 			Make(cards + "/AppearCard/Pos" + i);
 		for (int i = 1; i <= 4; i++)
-			CardBase(cards + "/u" + i, "UpBase", INDEX_KIND.RESULT_1 + i - 1, CARD_LINE.NONE);
+			CardBase(cards + "/u" + i, "UpBase", INDEX_KIND.RESULT_1 + i - 1, CARD_LINE.ONE + i - 1); // a result pile's line indexes the result lists
 		for (int i = 1; i <= 7; i++)
 			CardBase(cards + "/" + i, "BotBase", INDEX_KIND.BOT_1 + i - 1, CARD_LINE.ONE + i - 1);
 		Make(cards, typeof(UIWidget), typeof(AudioSource), typeof(CardManager))

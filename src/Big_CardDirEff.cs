@@ -37,7 +37,7 @@ public class Big_CardDirEff_B : CObject
     IEnumerator Wait()
     {
         _particle.Play();
-        // Picks one of six merge sounds starting at CV_MERGE1, so that clip and the next five must
+        // Picks one of six sounds starting at FIRE_1, so that clip and the next five must
         // be consecutive in SoundClip.
         UnitySingleton<SoundManager>.Instance.PlayEFT(SoundClip.FIRE_1 + Random.Range(0,6), 1);
         // The effect returns to the pool only once the particles finish, so a looping system would

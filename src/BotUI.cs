@@ -619,9 +619,8 @@ public class BotUI : UnitySingleton<BotUI>
         }
     }
     /// <summary>
-    /// False hides the item buttons and stops their group animation. True does not reactivate the
-    /// objects; it only refreshes the counts and replays the group animation, which is expected to
-    /// turn them back on.
+    /// False hides the item buttons and stops their group animation. True shows them again,
+    /// refreshes the counts and replays the group animation.
     /// </summary>
     public void SwitchItemIcons(bool value = true)
     {
@@ -631,16 +630,6 @@ public class BotUI : UnitySingleton<BotUI>
             {
                 _itemIconAni.Stop();
             }
-            _undoObj.SetActive(value);
-            _shuffleObj.SetActive(value);
-            _hintObj.SetActive(value);
-            _newGameObj.SetActive(value);
-            // Auto-complete is only touched if it is shown, so a hidden button stays hidden.
-            if (_autoCompleteObj.activeSelf)
-            {
-                _autoCompleteObj.SetActive(value);
-            }
-            return;
         }
         else
         {
@@ -648,6 +637,15 @@ public class BotUI : UnitySingleton<BotUI>
             SetShuffle();
             SetHint();
             _itemIconAni.Play();
+        }
+        _undoObj.SetActive(value);
+        _shuffleObj.SetActive(value);
+        _hintObj.SetActive(value);
+        _newGameObj.SetActive(value);
+        // Auto-complete is only touched if it is shown, so a hidden button stays hidden.
+        if (_autoCompleteObj.activeSelf)
+        {
+            _autoCompleteObj.SetActive(value);
         }
     }
     public void GameEndSwitchUI()

@@ -136,7 +136,7 @@ public class CardDirect : MonoBehaviour
             yield return null;
         }
 
-        // The three pop pools are taken to follow CARDPOP_TYPEA consecutively in POOL_NAME;
+        // The three effect pools follow CARDDIREFF_R consecutively in POOL_NAME;
         // Range(0, 3) picks one of them.
         UnitySingleton<ObjectPool>.Instance.GetObject( (POOL_NAME)( (int)POOL_NAME.CARDDIREFF_R + UnityEngine.Random.Range( 0, 3 ) ) ).SetPosition( _moveTransform.position );
         _moveTransform.gameObject.SetActive( false );

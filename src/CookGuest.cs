@@ -288,14 +288,14 @@ public class CookGuest : MonoBehaviour
 			if(this.cookGuestData.gender == 1)	// 남
 			{
 				// The male clip is picked from 11 enum entries that follow
-				// CookingTown_Normal_m_01, so they must stay consecutive in SoundClip.
+				// MALE_1, so they must stay consecutive in SoundClip.
 				int rs = UnityEngine.Random.Range(0, 11);
 				UnitySingleton<SoundManager>.Instance.PlayEFT((SoundClip)((int)SoundClip.MALE_1 + rs), 1f);
 			}
 			else//여
 			{
 				// The female clip is picked from 3 consecutive entries starting at
-				// CookingTown_Normal_w_01.
+				// FEMALE_1.
 				int rs = UnityEngine.Random.Range(0, 3);
 				UnitySingleton<SoundManager>.Instance.PlayEFT((SoundClip)((int)SoundClip.FEMALE_1 + rs), 1f);
 			}

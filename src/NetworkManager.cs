@@ -329,7 +329,7 @@ public class NetworkManager : UnitySingleton<NetworkManager>
 {
     #region Ftp Info
     // Setting: FTP_HOST points the cloud save at another server (the runs use 127.0.0.1).
-    static readonly string FtpHost = Environment.GetEnvironmentVariable("FTP_HOST") ?? "ftp://ftp.example";
+    static string FtpHost => Environment.GetEnvironmentVariable("FTP_HOST") ?? "ftp://ftp.example";
     const string FtpID = "ftp_user";
     const string FtpPW = "<FTP_PASSWORD>";
     #endregion

@@ -202,6 +202,9 @@ public class UIPopupShop : UIPopupBase
         this._limitedTitle = this._ItemScrollTr.Find("ShopLimited/TextInfo").GetComponent<UILabel>();
         this._specialPrice = this._ItemScrollTr.Find("ShopSpecial/Button1/price").GetComponent<UILabel>();
         this._specialTitle = this._ItemScrollTr.Find("ShopSpecial/TextInfo").GetComponent<UILabel>();
+        this._specialShuffleCountLabel = this._ItemScrollTr.Find("ShopSpecial/Bg/Shuffle/Label").GetComponent<UILabel>();
+        this._specialHintCountLabel = this._ItemScrollTr.Find("ShopSpecial/Bg/Hint/Label").GetComponent<UILabel>();
+        this._specialUndoCountLabel = this._ItemScrollTr.Find("ShopSpecial/Bg/Undo/Label").GetComponent<UILabel>();
         this._star100Price = _tmpGridTr.Find("Star/Button1/price").GetComponent<UILabel>();
         this._star100Title = _tmpGridTr.Find("Star/Button1/Label").GetComponent<UILabel>();
         this._star500Price = _tmpGridTr.Find("Star/Button2/price").GetComponent<UILabel>();

@@ -2,10 +2,11 @@
 // no server here; ApiMessageHandler answers locally one frame after its coroutine starts. An order
 // gets a fresh order id; cancel and complete succeed for an open order id (and close it) and fail
 // (success false, not a network error) for any other; with the network down every call fails as a
-// network error. Open orders are the server's state: kept for the process, cleared on Headless.OnReset.
+// network error. Open orders are the server's state and outlive the app: one file per order id in
+// the machine's temp folder, so a receipt the app kept is still accepted at its next start.
 using System;
 using System.Collections;
-using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace ApiProtocol
@@ -69,12 +70,7 @@ namespace ApiProtocol.Client
 {
 	public class ApiMessageHandler
 	{
-		static readonly HashSet<string> _openOrders = new HashSet<string>();
-
-		static ApiMessageHandler()
-		{
-			Headless.OnReset += () => _openOrders.Clear();
-		}
+		static readonly string OpenOrders = Path.Combine(Path.GetTempPath(), "stand-in-payment-server");
 
 		public int HTTP_REQUEST_TIMEOUT;
 
@@ -91,7 +87,8 @@ namespace ApiProtocol.Client
 				yield break;
 			}
 			ApiPayOrderNotify notify = new ApiPayOrderNotify { order_id = Guid.NewGuid().ToString("N") };
-			_openOrders.Add(notify.order_id);
+			Directory.CreateDirectory(OpenOrders);
+			File.WriteAllText(Path.Combine(OpenOrders, notify.order_id), request.product_id);
 			onComplete(new ApiResult(true, false), notify);
 		}
 
@@ -115,7 +112,11 @@ namespace ApiProtocol.Client
 			{
 				return new ApiResult(false, true);
 			}
-			return new ApiResult(orderId != null && _openOrders.Remove(orderId), false);
+			string order = Path.Combine(OpenOrders, Path.GetFileName(orderId ?? string.Empty));
+			bool open = orderId != null && File.Exists(order);
+			if (open)
+				File.Delete(order);
+			return new ApiResult(open, false);
 		}
 	}
 }

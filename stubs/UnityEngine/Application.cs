@@ -12,8 +12,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (_persistentDataPath == null)
-					SetPersistentDataPath("save");
+				// The device's app folder is there whenever it is asked for, even after the app deleted it.
+				SetPersistentDataPath(_persistentDataPath ?? "save");
 				return _persistentDataPath;
 			}
 		}

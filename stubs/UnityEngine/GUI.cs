@@ -1,15 +1,18 @@
 // Stand-in for Unity's immediate-mode UnityEngine.GUI, GUISkin, GUIStyle and GUIStyleState:
-// headless, nothing is drawn and no button is ever clicked.
+// headless, nothing is drawn; a button is clicked only by Headless.ClickGUIButton (its text).
 namespace UnityEngine
 {
 	public static class GUI
 	{
 		private static readonly GUISkin _skin = new GUISkin();
 
+		// The text of the button clicked in this frame's OnGUI pass (Headless.ClickGUIButton).
+		internal static string Clicked;
+
 		public static GUISkin skin { get { return _skin; } }
 
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool Button(Rect position, string text) { return text == Clicked; }
+		public static bool Button(Rect position, string text, GUIStyle style) { return text == Clicked; }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 	}
 

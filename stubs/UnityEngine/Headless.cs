@@ -71,6 +71,9 @@ namespace UnityEngine
 
 		public static void SetMouseButtonDown(int button) { Input.PressMouse(button); }
 
+		// GUI.Button with this text answers true in the next frame's OnGUI pass.
+		public static void ClickGUIButton(string text) { GUI.Clicked = text; }
+
 		public static void SendApplicationPause(bool paused)
 		{
 			object[] pauseArg = { paused };
@@ -108,6 +111,7 @@ namespace UnityEngine
 				foreach (Action a in OnFrame.GetInvocationList())
 					Engine.Guard(a);
 			Engine.RunUpdates(true);
+			Engine.Render();
 			Engine.InEndOfFrame = true;
 			Coroutines.RunEndOfFrame();
 			Engine.InEndOfFrame = false;
@@ -126,6 +130,7 @@ namespace UnityEngine
 
 		public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy;
 		public MethodInfo OnApplicationPause, OnApplicationFocus, OnApplicationQuit;
+		public MethodInfo OnRenderImage, OnGUI;
 
 		public static Messages For(Type t)
 		{
@@ -144,6 +149,8 @@ namespace UnityEngine
 					OnApplicationPause = Find(t, "OnApplicationPause", Bool),
 					OnApplicationFocus = Find(t, "OnApplicationFocus", Bool),
 					OnApplicationQuit = Find(t, "OnApplicationQuit", None),
+					OnRenderImage = Find(t, "OnRenderImage", new[] { typeof(RenderTexture), typeof(RenderTexture) }),
+					OnGUI = Find(t, "OnGUI", None),
 				};
 				_cache[t] = m;
 			}
@@ -311,6 +318,18 @@ namespace UnityEngine
 				if (mb._started && mb._enabledCalled && !mb._destroyed)
 					Call(mb, late ? mb.Msgs.LateUpdate : mb.Msgs.Update, null);
 			}
+		}
+
+		// After LateUpdate: a camera's image effects get its (blank) frame, then the GUI pass runs.
+		internal static void Render()
+		{
+			foreach (MonoBehaviour mb in LiveBehaviours())
+				if (mb._enabled && mb.Msgs.OnRenderImage != null && mb._go._components.Exists(c => c is Camera))
+					Call(mb, mb.Msgs.OnRenderImage, new object[] { new RenderTexture(Screen.width, Screen.height, 24), null });
+			foreach (MonoBehaviour mb in LiveBehaviours())
+				if (mb._enabled)
+					Call(mb, mb.Msgs.OnGUI, null);
+			GUI.Clicked = null;
 		}
 
 		internal static void QueueDestroy(Object o)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Resources: loads from Headless.ResourcesPath (paths case-insensitive).
+// Stand-in for Unity's UnityEngine.Resources: loads from Headless.ResourcesPath (paths case-insensitive; a folder named in the exact case wins).
 // .json/.txt/.bytes give a TextAsset; a .prefab description gives a GameObject template (an asset: never
 // active, Instantiate gives a live blank-art copy); an empty .wav/.mp3/.ogg gives a blank AudioClip and
 // a .png/.jpg a blank Texture2D named after the file; nothing there gives null.
@@ -97,7 +97,7 @@ namespace UnityEngine
 			{
 				string next = Directory.GetDirectories(dir)
 					.Where(d => string.Equals(Path.GetFileName(d), segs[i], StringComparison.OrdinalIgnoreCase))
-					.OrderBy(d => d, StringComparer.Ordinal).FirstOrDefault();
+					.OrderBy(d => Path.GetFileName(d) == segs[i] ? 0 : 1).ThenBy(d => d, StringComparer.Ordinal).FirstOrDefault();
 				if (next == null)
 					return null;
 				dir = next;

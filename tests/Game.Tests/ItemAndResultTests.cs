@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ItemAndResultTests
+{
+    // A game saved one step before the win, through the game's own save path (GameSaveData in
+    // EncryptedPlayerPrefs): ace to queen of each suit on the foundations, the four kings face
+    // up alone on lines 1-4, the stock empty; asked: the auto-complete question was already reached.
+    static void SaveNearWonGame(int coin, float time, bool asked = true)
+    {
+        var d = new GameSaveData { _gameClear = asked, _appear1Card = -1, _appear2Card = -1, _coin = coin, _gameTime = time };
+        d._lineCardList = Enumerable.Range(0, 7).Select(_ => new List<int>()).ToArray();
+        d._resultCardList = Enumerable.Range(0, 4).Select(_ => new List<int>()).ToArray();
+        d._cardLineCount = new[] { 1, 1, 1, 1, 0, 0, 0 };
+        d._botBaseCollider = new[] { false, false, false, false, true, true, true };
+        var suits = new[] { POOL_NAME.HEART, POOL_NAME.SPADE, POOL_NAME.DIAMOND, POOL_NAME.CLOVER };
+        for (int s = 0; s < 4; s++)
+            for (int n = 1; n <= 13; n++)
+            {
+                int i = s * 13 + n - 1;
+                bool king = n == 13;
+                d._wholeCardInfo.Add(new SAVE_CARD_INFO
+                {
+                    _index = i, _isActive = true, _isActiveCard = true, _cardNum = n, _poolName = suits[s],
+                    _status = CARD_STATUS.FRONT, _depth = n * 6, _line = (CARD_LINE)s,
+                    _position = king ? CARD_POSITION.BOTTOM : CARD_POSITION.RESULT,
+                    _parentCardIndex = n == 1 || king ? -1 : i - 1,
+                    _basePosLine = king ? (CARD_LINE)s : CARD_LINE.NONE,
+                    _resultPosLine = n == 1 ? (CARD_LINE)s : CARD_LINE.NONE,
+                });
+                (king ? d._lineCardList : d._resultCardList)[s].Add(i);
+                (king ? d._cardBaseList : d._upCardBaseList).Add(i);
+            }
+        EncryptedPlayerPrefs.SetString("SAVED_GAME_DATA", ConvertData.SaveData(d));
+        PlayerPrefs.Save();
+    }
+
+    static int Mission(int category) { return AppManager.Instance.UserMission.MissionData[category].count; }
+
+    // A returning player's round, started at TouchToStart, with the given items.
+    static CardManager StartRound(int items)
+    {
+        GameRun.StartInLobby(app => { app.UserItem.hint = items; app.UserItem.undo = items; app.UserItem.shuffle = items; });
+        GameRun.Do("click \"UI Root/IngameUI/TouchToStart\"", "wait 6");
+        Assert.Equal(GAME_STATUS.GAMEPLAY, GameRun.Stage);
+        return UnityEngine.Object.FindObjectOfType<CardManager>();
+    }
+
+    [Fact]
+    public void HintShowsAMoveAndTakesOneItem()
+    {
+        GameRun.StartInLobby(app => app.UserItem.hint = 2);
+        SaveNearWonGame(0, 30f, false);
+        GameRun.Do("quit");
+        GameRun.Start(GameRun.Data);
+        string output = GameRun.Do("wait 10", "click \"UI Root/BotUI/ItemIcons/Hint\"", "frames 2", "tree \"UI Root/BotUI/ItemIcons/Hint\"");
+
+        Assert.Contains("Label \"1\"", output);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<CObject>(), c => c.name.Contains("HEARTHINT"));
+        Assert.Equal(1, Mission(9));
+        GameRun.Do("quit");
+        GameRun.Start(GameRun.Data);
+        Assert.Equal(1, AppManager.Instance.UserItem.hint);
+    }
+
+    [Fact]
+    public void UndoTakesBackTheStockPassAndItsCoins()
+    {
+        CardManager cards = StartRound(2);
+        UnityEngine.Object.FindObjectOfType<StageManager>().SetGameCoin(50);
+        // A stock pass (AppearCard, the stock's base) with no waste card played costs 3 coins.
+        GameRun.Do("click \"UI Root/CardParent/CardManager/BackCard/Back\"", "wait 1");
+        Assert.Equal(47, UnityEngine.Object.FindObjectOfType<StageManager>()._coin);
+
+        GameRun.Do("click \"UI Root/BotUI/ItemIcons/Undo\"", "wait 2");
+
+        Assert.Equal(50, UnityEngine.Object.FindObjectOfType<StageManager>()._coin);
+        Assert.NotNull(cards._appear1Card);
+        Assert.Equal(1, AppManager.Instance.UserItem.undo);
+        Assert.Equal(1, Mission(10));
+    }
+
+    [Fact]
+    public void ShuffleRedealsHiddenCardsAndTakesOneItem()
+    {
+        CardManager cards = StartRound(1);
+        string before = string.Join(",", cards.AppearCardList.Select(c => c._poolName + ":" + c._cardNum));
+        GameRun.Do("click \"UI Root/BotUI/ItemIcons/Shuffle\"", "wait 8");
+
+        Assert.NotEqual(before, string.Join(",", cards.AppearCardList.Select(c => c._poolName + ":" + c._cardNum)));
+        Assert.Equal(0, AppManager.Instance.UserItem.shuffle);
+        Assert.Equal(1, Mission(8));
+        Assert.Equal(GAME_STATUS.GAMEPLAY, GameRun.Stage);
+    }
+
+    [Theory]
+    [InlineData("Hint"), InlineData("Undo"), InlineData("Shuffle")]
+    public void WithoutItemsTheNoItemPopupOffersTheShop(string item)
+    {
+        StartRound(0);
+        GameRun.Do("click \"UI Root/CardParent/CardManager/BackCard/Back\"", "wait 1");
+        string output = GameRun.Do("click \"UI Root/BotUI/ItemIcons/" + item + "\"", "wait 1", "tree \"UI Root/ui_popup_common\"");
+        Assert.Contains("ui_text \"" + UnitySingleton<DataManager>.Instance.GetGameText("no" + item.ToLower() + "item"), output);
+
+        GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", "wait 1");
+        Assert.Equal("ui_popup_shop", GameRun.Popup);
+    }
+
+    [Fact]
+    public void AutoCompleteWinsAndOkCreditsTheResult()
+    {
+        GameRun.StartInLobby(app => { app.UserItem.coin = 10; });
+        SaveNearWonGame(120, 95f);
+        GameRun.Do("quit");
+        GameRun.Start(GameRun.Data);
+        string output = GameRun.Do("wait 10", "tree \"UI Root/ui_popup_common\"");
+        Assert.Contains("Finish the game automatically?", output);
+
+        GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", "wait 15");
+        Assert.Equal(GAME_STATUS.RESULT, GameRun.Stage);
+        Assert.Contains("Coin \"640\"", GameRun.Do("tree \"UI Root/Result\""));
+
+        GameRun.Do("send \"UI Root/Result\" ClickOkButton", "wait 5");
+        Assert.Contains(GameRun.Stage, new[] { GAME_STATUS.LOBBY, GAME_STATUS.MENU_PURCHASE });
+        GameRun.Do("quit");
+        GameRun.Start(GameRun.Data);
+        Assert.Equal(650, AppManager.Instance.UserItem.coin);
+        Assert.Equal(1, AppManager.Instance.UserItem.star);
+        Assert.Equal(1, AppManager.Instance.UserPlay.winningStreak);
+        Assert.Equal(1, AppManager.Instance.UserPlay.winGameCount);
+        Assert.Equal(1, Mission(1));
+    }
+
+    [Fact]
+    public void CancelledAutoCompleteLeavesTheManualButton()
+    {
+        GameRun.StartInLobby();
+        SaveNearWonGame(0, 30f);
+        GameRun.Do("quit");
+        GameRun.Start(GameRun.Data);
+        GameRun.Do("wait 10", "send \"UI Root/ui_popup_common\" OnPopupCancel", "wait 1");
+        Assert.Equal(GAME_STATUS.GAMEPLAY, GameRun.Stage);
+
+        GameRun.Do("click \"UI Root/BotUI/ItemIcons/AutoComplete\"", "wait 15");
+        Assert.Equal(GAME_STATUS.RESULT, GameRun.Stage);
+    }
+}

@@ -1,0 +1,197 @@
+using System;
+using System.Reflection;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class ShopTests
+{
+    const string Shop = "UI Root/ui_popup_shop";
+    const string Grid = Shop + "/Bg/CardDeckShop/CardScrollObj/Scroll View/Grid/CardDeck(Clone)";
+    static AppManager App => AppManager.Instance;
+    static DataManager Data => DataManager.Instance;
+
+    // InappManager keeps Unity IAP's controller in static fields, which outlive Headless.Reset (on a
+    // device a start is a new process): cleared so that each start initialises the store again.
+    static string Start(Action<AppManager> setUp = null, string data = null)
+    {
+        foreach (string field in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+            typeof(InappManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        if (data == null)
+            return GameRun.StartInLobby(setUp);
+        GameRun.Do("quit");
+        return GameRun.Start(data) + GameRun.Do("wait 10");
+    }
+
+    static string Send(string target, string method) => GameRun.Do($"send \"{target}\" {method}", "wait 1");
+    static string Ok() => Send("UI Root/ui_popup_common", "OnPopupOk");
+    static string Text => GameRun.Do("tree \"UI Root/ui_popup_common/ui_text\"");
+    static string Says(string key, params object[] args) => string.Format(Data.GetGameText(key), args).Replace("\n", "\\n");
+    static int Count(PURCHASE_KIND kind) => Data.GetIabData((int)kind).count;
+
+    static string Open(string shop) => GameRun.Do($"click \"UI Root/BotUI/LobbyIcons/{shop}\"", "wait 1");
+
+    // Presses a buy button and confirms "purchase_check"; returns the answer shown.
+    static string Buy(string button, string shop = Shop)
+    {
+        Send(shop, button);
+        Assert.Contains(Says("purchase_check"), Text);
+        Ok();
+        return Text;
+    }
+
+    [Fact]
+    public void ItemShopOrderAnsweredUnpaidIsCancelledAndGrantsNothing()
+    {
+        Start();
+        Open("ItemShop");
+        Assert.Contains(Says("ordercancel"), Buy("OnClickHint5"));
+        Ok();
+
+        Assert.Equal("ui_popup_shop", GameRun.Popup);
+        Assert.Equal(0, App.UserItem.hint);
+        Assert.False(App.UserOption.hasNoAdsItem);
+    }
+
+    [Theory]
+    [InlineData("OnClickHint5", PURCHASE_KIND.HINT5, "addhint")]
+    [InlineData("OnClickUndo25", PURCHASE_KIND.UNDO25, "addundo")]
+    [InlineData("OnClickShuffle5", PURCHASE_KIND.SHUFFLE5, "addshuffle")]
+    [InlineData("OnClickSpecial", PURCHASE_KIND.SPECIAL, "addspecial")]
+    [InlineData("OnClickStar500", PURCHASE_KIND.STAR500, "addstar")]
+    public void PaidPurchaseGrantsTheTableCountAndSaves(string button, PURCHASE_KIND kind, string message)
+    {
+        Start(app => app.UserItem.star = 7);
+        StandInStore.AnswerPaidForTests(true);
+        Open("ItemShop");
+        int n = Count(kind);
+
+        Assert.Contains(Says(message, n, n, n), Buy(button));
+        Ok();
+
+        bool items = kind == PURCHASE_KIND.SPECIAL;
+        var expected = new[] { kind == PURCHASE_KIND.HINT5 || items ? n : 0, kind == PURCHASE_KIND.UNDO25 || items ? n : 0,
+            kind == PURCHASE_KIND.SHUFFLE5 || items ? n : 0, kind == PURCHASE_KIND.STAR500 ? 7 + n : 7 };
+        Start(data: GameRun.Data);
+        Assert.Equal(expected, new[] { App.UserItem.hint, App.UserItem.undo, App.UserItem.shuffle, App.UserItem.star });
+        Assert.True(App.UserOption.hasNoAdsItem);
+    }
+
+    [Fact]
+    public void ShopOfflineShowsTablePricesAndRefusesToBuy()
+    {
+        Start();
+        GameRun.Do("net off");
+        Open("ItemShop");
+
+        Send(Shop, "OnClickHint25");
+        Assert.Contains(Says("checkinternet"), Text);
+        string prices = GameRun.Do($"tree \"{Shop}/Bg/ItemShop/ItemScrollObj/ScrollView/Grid/Hint\"");
+        Assert.Contains("price \"$0.99\"", prices);
+        Assert.Contains("price \"$3.99\"", prices);
+    }
+
+    [Fact]
+    public void ReceiptKeptAfterPayCompleteFailsIsReplayedAtNextStart()
+    {
+        Start();
+        StandInStore.AnswerPaidForTests(true);
+        Open("ItemShop");
+        Send(Shop, "OnClickHint5");
+        GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", "net off", "wait 1");
+
+        for (int retry = 0; retry < 3; retry++)
+        {
+            Assert.Contains(Says("will_retry"), Text);
+            Ok();
+        }
+        Assert.Contains(Says("iab_fail_info"), Text);
+        Ok();
+        Assert.True(EncryptedPlayerPrefs.HasKey("HINT5"));
+        Assert.Equal(0, App.UserItem.hint);
+
+        GameRun.Do("net on");
+        Start(data: GameRun.Data);
+        Assert.Contains(Says("addhint", Count(PURCHASE_KIND.HINT5)), Text);
+        Assert.Equal(Count(PURCHASE_KIND.HINT5), App.UserItem.hint);
+        Assert.False(EncryptedPlayerPrefs.HasKey("HINT5"));
+    }
+
+    [Fact]
+    public void AdSkipAndLimitedPackageAreOwnedOnceAndGreyTheirButtons()
+    {
+        Start();
+        StandInStore.AnswerPaidForTests(true);
+        Open("ItemShop");
+
+        Assert.Contains(Says("adskippurchase", 0), Buy("OnClickAdSkip"));
+        Ok();
+        Assert.True(App.UserOption.hasAdsSkip && App.UserOption.hasNoAdsItem);
+        Assert.Contains("price \"" + Says("purchasecomplete"), GameRun.Do($"tree \"{Shop}/Bg/ItemShop/ItemScrollObj/ScrollView/Grid/VideoSkip\""));
+
+        Send(Shop, "OnClickLimitedPackage");
+        Assert.Equal("ui_popup_package", GameRun.Popup);
+        int n = Count(PURCHASE_KIND.SPECIAL);
+        Assert.Contains(Says("limited01purchase", n), Buy("OnClickPurchase", "UI Root/ui_popup_package"));
+        Ok();
+        Assert.Equal(new[] { n, n, n }, new[] { App.UserItem.hint, App.UserItem.undo, App.UserItem.shuffle });
+        Assert.True(App.IsOwnCard(12));
+
+        // Owned already: the purchase completes, is saved and gives nothing more.
+        Send("UI Root/ui_popup_package", "OnClickPurchase");
+        Ok();
+        Assert.Equal("ui_popup_package", GameRun.Popup);
+        Assert.Equal(n, App.UserItem.hint);
+        Start(data: GameRun.Data);
+        Assert.True(App.IsOwnCard(12) && App.UserOption.hasAdsSkip);
+        Assert.Equal(n, App.UserItem.hint);
+    }
+
+    [Fact]
+    public void CardDeckShopBuysWithStarsRefusesShortfallAndEquipsOwnedDecks()
+    {
+        Start(app => app.UserItem.star = 150);
+        Open("CardDeckShop");
+        string list = GameRun.Do($"tree \"{Grid}#3\"");
+        Assert.Contains("Title \"" + Data.GetCardName(3) + "\"", list);
+        Assert.Contains("Label \"100\"", list);
+
+        Send(Grid + "#3", "OnClickBtn");
+        Assert.Contains(Says("cardpurchase", 100, Data.GetCardName(3)), Text);
+        Ok();
+        Assert.Equal(50, App.UserItem.star);
+        Assert.True(App.IsOwnCard(3));
+
+        Send(Grid + "#10", "OnClickBtn");
+        Assert.Contains(Says("starnotenough", 400 - 50), Text);
+        Ok();
+        Assert.False(App.IsOwnCard(11));
+
+        Send(Grid + "#1", "OnClickBtn");
+        Assert.Equal(1, App.UserItem.currentCardDeck);
+        Send(Grid + "#3", "OnClickBtn");
+        Start(data: GameRun.Data);
+        Assert.Equal(new[] { 50, 3 }, new[] { App.UserItem.star, App.UserItem.currentCardDeck });
+        Assert.True(App.IsOwnCard(3));
+        GameRun.Do("click \"UI Root/IngameUI/TouchToStart\"", "wait 3");
+        Assert.Contains("Front [3_front]", GameRun.Do("tree \"UI Root/CardParent/CardManager\""));
+    }
+
+    [Fact]
+    public void DetailViewStepsThroughDecksAndFlipsACard()
+    {
+        Start();
+        Open("CardDeckShop");
+        string detail = Shop + "/Bg/CardDeckShop/DetailObj";
+
+        Send(Shop, "OnClickDetail 3");
+        Assert.Contains("Content \"" + Data.GetCardDesc(3) + "\"", GameRun.Do($"tree \"{detail}\""));
+        Send(Shop, "OnClickDetailRight");
+        Assert.Contains("Content \"" + Data.GetCardDesc(4) + "\"", GameRun.Do($"tree \"{detail}\""));
+        Assert.Contains("Label \"150\"", GameRun.Do($"tree \"{detail}/DetailBtnUiPanel\""));
+
+        GameRun.Do($"click \"{detail}/DetailScrollView/DetailCard(Clone)#4\"", "wait 1");
+        Assert.Contains("Card_F [dog_B]", GameRun.Do($"tree \"{detail}/DetailScrollView/DetailCard(Clone)#4\""));
+        Send(Shop, "OnClickDetailLeft");
+        Assert.Contains("Content \"" + Data.GetCardDesc(3) + "\"", GameRun.Do($"tree \"{detail}\""));
+    }
+}
