@@ -35,6 +35,8 @@ public static class Scenes
 		UIRootWithCamera();
 		Make("UI Root/TopPanel", typeof(UIPanel), typeof(TopUI));
 		Make("UI Root/BotUI", typeof(BotUI));
+		foreach (var choice in new[] { "Exit", "Retry", "NewGame" }) // the New-game choices open on a tap
+			Inactive(Make("UI Root/BotUI/ItemIcons/NewGame/" + choice));
 
 		var anim = Make("UI Root/CardParent", typeof(Animation)).GetComponent<Animation>();
 		foreach (var clip in new[] { "UICardBgDown", "UICardBgUp" })

@@ -97,7 +97,7 @@ public class StageManager : StateMachineBase
         {
             // Only a stored value of 0 counts as an early end; any other value, or no key at all,
             // drops the stars, missions and streak below.
-            isEaryEnd = (EncryptedPlayerPrefs.GetInt(_EARLY) == 1) ? true : false;
+            isEaryEnd = (EncryptedPlayerPrefs.GetInt(_EARLY) == 0) ? true : false;
         }
 
         int coinCount = 0;

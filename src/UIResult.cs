@@ -1171,11 +1171,11 @@ public class UIResult : UnitySingleton<UIResult>
             }
             else
             {
-                // On the ad-free path with coins, back-key confirm is not re-enabled here.
                 if (UICookingTower.Instance.IsExistNextRestaurant)
                 {
                     _okBtn.transform.localPosition = _okBtnPos[0];
                     UnitySingleton<AppManager>.Instance.UserDailyMission.UpdateDailyMission2(1, 0, 0, 0, 0, 0, 0, 0, 0);
+                    _canEscBtn = true;
                 }
                 else
                 {

@@ -27,13 +27,15 @@ public class LaunchAndRewardTests
 		GameRun.Start();
 		Assert.Contains("Start game", GameRun.Do("wait 12", "tree \"UI Root/MenuPurchase\""));
 		GameRun.Do("click \"UI Root/MenuPurchase/restaurant/BtnObj/Btn\"", "wait 5", Bubble, "wait 3");
-		string firstStep = BubbleText();
-		Assert.Contains("Queen of Hearts", firstStep);
+		Assert.Contains("Queen of Hearts", BubbleText());
 
-		GameRun.Do(Cards + "CARD(Clone)#2/CARD(Clone)\"", "wait 3"); // K♠ is not the card this step wants
-		Assert.Equal(firstStep, BubbleText());
+		GameRun.Do(Tutorial[0], Tutorial[1]);
+		string board = GameRun.Do("tree \"UI Root/CardParent/CardManager\""), step = BubbleText();
+		GameRun.Do(Cards + "CARD(Clone)/CARD(Clone)\"", "wait 3"); // K♠ could go to the empty column, but this step wants J♣
+		Assert.Equal(board, GameRun.Do("tree \"UI Root/CardParent/CardManager\""));
+		Assert.Equal(step, BubbleText());
 
-		string output = GameRun.Do(Tutorial);
+		string output = GameRun.Do(Tutorial[2..]);
 		Assert.DoesNotContain("xception", output);
 		Assert.False(CardManager.Instance._tutorialManager._isTutorialOn);
 		Assert.Equal(1, AppManager.Instance.UserPlay.tutorialIndex);

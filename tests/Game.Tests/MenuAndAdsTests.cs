@@ -47,39 +47,40 @@ public class MenuAndAdsTests
 
     static string Text(string popup) => GameRun.Do($"tree {popup}");
 
+    static int ResultCoins() => int.Parse(System.Text.RegularExpressions.Regex.Match(Text(Result), "Coin \"([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
+
     [Fact]
     public void DoubleAdDoublesResultCoinsCreditedOnOk()
     {
         WonResult();
         AppManager app = AppManager.Instance;
         app.UserDailyMission.SetDailyAds(true);
-        int ads = app.UserMission.GetCurrentCount(3), daily = app.UserDailyMission._currentDailyAds;
-        Assert.Contains("Coin \"800\"", Text(Result));
+        int ads = app.UserMission.GetCurrentCount(3), daily = app.UserDailyMission._currentDailyAds, won = ResultCoins();
+        Assert.True(won > 0);
 
         Assert.Contains("double your coins", GameRun.Do($"send {Result} OnClickDoubleAd", "frames 2", $"tree {Common}"));
-        string screen = GameRun.Do($"send {Common} OnPopupOk", "wait 3", $"tree {Result}");
-        Assert.Contains("Coin \"1,600\"", screen);
-        Assert.DoesNotContain("DoubleAd", screen);
+        Assert.DoesNotContain("DoubleAd", GameRun.Do($"send {Common} OnPopupOk", "wait 3", $"tree {Result}"));
+        Assert.Equal(2 * won, ResultCoins());
         Assert.Equal(0, app.UserItem.coin);
         Assert.Equal(ads + 1, app.UserMission.GetCurrentCount(3));
         Assert.Equal(daily + 1, app.UserDailyMission._currentDailyAds);
 
         GameRun.Do("key Escape", "wait 5");
-        Assert.Equal(1600, app.UserItem.coin);
+        Assert.Equal(2 * won, app.UserItem.coin);
     }
 
     [Fact]
     public void DoubleAdOfflineSaysCheckInternetAndKeepsCoins()
     {
         WonResult();
-        int ads = AppManager.Instance.UserMission.GetCurrentCount(3);
+        int ads = AppManager.Instance.UserMission.GetCurrentCount(3), won = ResultCoins();
         GameRun.Do("net off", $"send {Result} OnClickDoubleAd", "frames 2", $"send {Common} OnPopupOk", "frames 2");
         Assert.Contains("internet", Text(Common));
         GameRun.Do($"send {Common} OnPopupOk", "wait 3");
-        Assert.Contains("Coin \"800\"", Text(Result));
+        Assert.Equal(won, ResultCoins());
         Assert.Equal(ads, AppManager.Instance.UserMission.GetCurrentCount(3));
         GameRun.Do("key Escape", "wait 5");
-        Assert.Equal(800, AppManager.Instance.UserItem.coin);
+        Assert.Equal(won, AppManager.Instance.UserItem.coin);
     }
 
     [Fact]
@@ -126,7 +127,7 @@ public class MenuAndAdsTests
         Assert.Equal(after, GameRun.Stage);
         if (coins > 0)
         {
-            GameRun.Do("wait 5", "key Escape", "wait 5");
+            GameRun.Do("wait 5", $"send {Result} ClickOkButton", "wait 5");
             Assert.Equal((GAME_STATUS.LOBBY, coins), (GameRun.Stage, AppManager.Instance.UserItem.coin));
         }
     }
@@ -145,7 +146,7 @@ public class MenuAndAdsTests
         StageObj.SetGameCoin(30);
         GameRun.Do("click \"UI Root/BotUI/ItemIcons/NewGame\"", "frames 2", "send \"UI Root/BotUI\" OnClickNewGame", "frames 2", $"send {Common} OnPopupOk", "frames 2");
         Assert.Equal((GAME_STATUS.EALRYRESULT, 0), (GameRun.Stage, AppManager.Instance.UserPlay.winningStreak));
-        GameRun.Do("wait 5", "key Escape", "wait 8");
+        GameRun.Do("wait 5", $"send {Result} ClickOkButton", "wait 8");
         Assert.Equal((GAME_STATUS.GAMEPLAY, 30), (GameRun.Stage, AppManager.Instance.UserItem.coin));
 
         GameRun.Do("click \"UI Root/BotUI/ItemIcons/NewGame\"", "frames 2", "send \"UI Root/BotUI\" OnClickExit", "frames 2");
@@ -180,7 +181,7 @@ public class MenuAndAdsTests
     }
 
     [Fact]
-    public void BackKeyQuitsFromLobbyConfirmsResultAndIsIgnoredInTutorial()
+    public void BackKeyQuitsFromLobbyAndIsIgnoredInTutorial()
     {
         GameRun.StartInLobby();
         GameRun.Do("key Escape", "wait 1", "key Escape", "frames 2");
@@ -188,16 +189,23 @@ public class MenuAndAdsTests
         GameRun.Do($"send {Common} OnPopupOk", "frames 2");
         Assert.True(Headless.QuitRequested);
 
-        InGame();
-        GameRun.Do($"send \"UI Root/CardParent/CardManager\" CheatComplete", "wait 1", "key Escape", "wait 10");
-        Assert.Equal((GAME_STATUS.RESULT, 0), (GameRun.Stage, AppManager.Instance.UserItem.coin));
-        GameRun.Do("key Escape", "wait 5");
-        Assert.Equal(800, AppManager.Instance.UserItem.coin);
-
         GameRun.Start();
         GameRun.Do("wait 12", "click \"UI Root/MenuPurchase/restaurant/BtnObj/Btn\"", "wait 3", "key Escape", "frames 2");
         Assert.Equal((GAME_STATUS.GAMEPLAY, null), (GameRun.Stage, GameRun.Popup));
         GameRun.Do("click \"UI Root/TopPanel/Pause\"", "frames 2");
         Assert.Equal((GAME_STATUS.GAMEPLAY, null), (GameRun.Stage, GameRun.Popup));
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void BackKeyConfirmsResultOnceOkIsOffered(bool adFree)
+    {
+        InGame(app => app.UserOption.hasAdsSkip = adFree);
+        GameRun.Do($"send \"UI Root/CardParent/CardManager\" CheatComplete", "wait 1", "key Escape", "wait 10");
+        Assert.Equal((GAME_STATUS.RESULT, 0), (GameRun.Stage, AppManager.Instance.UserItem.coin));
+        int won = ResultCoins();
+        GameRun.Do("key Escape", "wait 5");
+        Assert.Equal(won, AppManager.Instance.UserItem.coin);
     }
 }

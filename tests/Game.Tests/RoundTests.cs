@@ -28,7 +28,7 @@ public class RoundTests
 
     static CCard TopOfStock => Cards.AppearCardList.Where(c => c._status == CARD_STATUS.BACK).OrderBy(c => c._depth).LastOrDefault();
 
-    static string Board() => string.Join("|", Cards.WholeCardList.Select(c => $"{c._index}{c._poolName}{c._cardNum}{c._status}{c._position}{c._cardLine}"))
+    static string Board() => string.Join("|", Cards.WholeCardList.Select(c => $"{c._index}{c._poolName}{c._cardNum}{c._status}{c._position}{c._cardLine}^{c._parentCard?._index}"))
         + string.Join("|", Cards.LineCardList.Concat(Cards.ResultCardList).Select(l => string.Join(",", l.Select(c => c._index))))
         + string.Join(",", Cards.AppearCardList.Select(c => c._index)) + "/" + (Cards._appear1Card == null ? -1 : Cards._appear1Card._index);
 
@@ -70,12 +70,36 @@ public class RoundTests
 
     // Coins a tap earns by the rule: +5 to a foundation, +1 waste to column, +2 for a turned card
     // or an emptied column (a lone king gains nothing by moving to another empty column).
-    static int Reward(CCard c, CARD_POSITION to, CCard parent)
+    static int Reward(CCard c, CARD_POSITION from, CARD_POSITION to, bool parentWasBack, bool lone)
     {
-        int coins = to == CARD_POSITION.RESULT ? 5 : c._position == CARD_POSITION.TOP ? 1 : 0;
-        if (parent != null && parent._status == CARD_STATUS.BACK) coins += 2;
-        if (c._position == CARD_POSITION.BOTTOM && parent == null && !(c._cardNum == 13 && to == CARD_POSITION.BOTTOM)) coins += 2;
+        int coins = to == CARD_POSITION.RESULT ? 5 : from == CARD_POSITION.TOP ? 1 : 0;
+        if (parentWasBack) coins += 2;
+        if (from == CARD_POSITION.BOTTOM && lone && !(c._cardNum == 13 && to == CARD_POSITION.BOTTOM)) coins += 2;
         return coins;
+    }
+
+    // Taps the column tops and the waste card, drawing from the stock between rounds, until a tap
+    // moves a card; returns the coins the rule gives for that move.
+    static int PlayAMove()
+    {
+        while (true)
+        {
+            var tops = Cards.LineCardList.Where(l => l.Count > 1 || l.Count == 1 && l[0]._cardNum < 13).Select(l => l.Last()).Append(Cards._appear1Card);
+            foreach (CCard c in tops.Where(c => c != null).ToList())
+            {
+                int moves = Cards.MoveInfoStack.Count;
+                CARD_POSITION from = c._position;
+                CCard parent = Cards.WholeCardList.FirstOrDefault(p => p._childCard == c);
+                bool parentWasBack = parent != null && parent._status == CARD_STATUS.BACK;
+                Tap(c);
+                if (Cards.MoveInfoStack.Count == moves)
+                    continue;
+                Assert.Equal(c._index, Cards.MoveInfoStack.Peek()._myIndex);
+                return Reward(c, from, c._position, parentWasBack, parent == null);
+            }
+            Assert.NotNull(TopOfStock);
+            Tap(TopOfStock);
+        }
     }
 
     [Fact]
@@ -88,40 +112,23 @@ public class RoundTests
         Tap(drawn);
         Assert.Same(drawn, Cards._appear1Card);
         Assert.Equal(CARD_STATUS.FRONT, drawn._status);
-        Assert.Equal(1, Cards.MoveInfoStack.Count);
+        Assert.Single(Cards.MoveInfoStack);
         Assert.Equal(0, Stage._coin);
 
-        // A tap on a movable card: draw until some column top or the waste card can go somewhere.
-        bool moved = false;
-        while (!moved && TopOfStock != null)
-        {
-            var tops = Cards.LineCardList.Where(l => l.Count > 1 || l.Count == 1 && l[0]._cardNum < 13).Select(l => l.Last()).Append(Cards._appear1Card);
-            foreach (CCard c in tops.Where(c => c != null))
-            {
-                int coin = Stage._coin, moves = Cards.MoveInfoStack.Count;
-                CARD_POSITION from = c._position;
-                CCard parent = Cards.WholeCardList.FirstOrDefault(p => p._childCard == c);
-                Tap(c);
-                if (Cards.MoveInfoStack.Count == moves)
-                    continue;
-                Assert.Equal(coin + Reward(c, c._position, parent) - (from == CARD_POSITION.TOP && c._position == CARD_POSITION.BOTTOM ? 0 : 0), Stage._coin);
-                Assert.Equal(c._index, Cards.MoveInfoStack.Peek()._myIndex);
-                Assert.Equal(coin, Cards.MoveInfoStack.Peek()._coin);
-                Assert.Equal(Reward(c, c._position, parent) > 0 ? 1 : 0, Stage._combo);
-                moved = true;
-                break;
-            }
-            if (!moved)
-                Tap(TopOfStock);
-        }
-        Assert.True(moved);
+        // A tap on a movable card: the coins change by the rule, the move is pushed for undo with
+        // the coins before it, and a move that earns something counts a combo.
+        int coin = Stage._coin;
+        int reward = PlayAMove();
+        Assert.Equal(coin + reward, Stage._coin);
+        Assert.Equal(coin, Cards.MoveInfoStack.Peek()._coin);
+        Assert.Equal(reward > 0, Stage._combo > 0);
 
         // Recycle: a pass that played no waste card costs 3 coins.
         for (int pass = 0; pass < 2; pass++)
         {
             while (TopOfStock != null)
                 Tap(TopOfStock);
-            int coin = Stage._coin;
+            coin = Stage._coin;
             GameRun.Do(EmptyStock, "wait 1");
             Assert.All(Cards.AppearCardList, c => Assert.Equal(CARD_STATUS.BACK, c._status));
             Assert.Null(Cards._appear1Card);
@@ -129,5 +136,63 @@ public class RoundTests
             if (pass == 1)
                 Assert.Equal(Mathf.Max(coin - 3, 0), Stage._coin);
         }
+    }
+
+    [Fact]
+    public void DrawModeSwitchesInSettingsAndInGame()
+    {
+        GameRun.StartInLobby();
+        GameRun.Do("send \"UI Root/ui_popup_mission\" OnClickClose", "wait 1",
+            "click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1",
+            "send \"UI Root/ui_popup_config\" OnClickThreeCardGameMode", "send \"UI Root/ui_popup_config\" OnPopupCancel", "wait 1");
+        Assert.Equal(GameMode.Three, AppManager.Instance.UserOption.game_mode);
+
+        // The next deal comes from a three-card deck and a tap on the stock turns three cards.
+        GameRun.Do(TouchToStart, "wait 3");
+        string deck = Resources.Load<TextAsset>("Deck/ThreeCard/" + Cards._threeCardRandomIndex).text.Split('@')[Cards._threeCardGameNumber];
+        Assert.Equal(string.Concat(deck.Where(char.IsLetterOrDigit)),
+            string.Concat(Cards.WholeCardList.Select(c => c._poolName.ToString()[0] + c._cardNum.ToString())));
+        Tap(TopOfStock);
+        Assert.Equal(3, Cards._currentAppearIndex);
+        Assert.Equal(3, Cards.AppearCardList.Count(c => c._status == CARD_STATUS.FRONT));
+        Assert.Equal(3, Cards.MoveInfoStack.Count);
+
+        // In game: the OkCancel "gamemodechange" switches back and deals again.
+        GameRun.Do("send \"UI Root/BotUI\" SetGameModeInfo", "wait 1");
+        Assert.Equal("ui_popup_common", GameRun.Popup);
+        GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", "wait 3");
+        Assert.Equal(GameMode.One, AppManager.Instance.UserOption.game_mode);
+        Assert.Equal(GAME_STATUS.GAMEPLAY, GameRun.Stage);
+        Assert.Empty(Cards.MoveInfoStack);
+        Tap(TopOfStock);
+        Assert.Equal(1, Cards._currentAppearIndex);
+
+        GameRun.Do("quit");
+        GameRun.Start(GameRun.Data);
+        Assert.Equal(GameMode.One, AppManager.Instance.UserOption.game_mode);
+    }
+
+    [Fact]
+    public void PauseSavesTheRoundAndTheNextStartResumesIt()
+    {
+        StartRound();
+        while (Stage._coin == 0)
+            PlayAMove();
+        GameRun.Do("wait 3");
+        string board = Board();
+        int coin = Stage._coin;
+        var moves = Cards.MoveInfoStack.ToArray();
+        float time = Stage._gameTime;
+        Assert.True(time >= 2);
+
+        GameRun.Do("pause", "quit");
+        string output = GameRun.Start(GameRun.Data);
+        while (Object.FindObjectOfType<StageManager>() == null || GameRun.Stage != GAME_STATUS.GAMEPLAY)
+            output += GameRun.Do("frames 1");
+        Assert.DoesNotContain("xception", output);
+        Assert.InRange(Stage._gameTime, time, time + 0.1f);
+        Assert.Equal(board, Board());
+        Assert.Equal(coin, Stage._coin);
+        Assert.Equal(moves, Cards.MoveInfoStack.ToArray());
     }
 }

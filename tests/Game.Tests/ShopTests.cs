@@ -149,20 +149,21 @@ public class ShopTests
     [Fact]
     public void CardDeckShopBuysWithStarsRefusesShortfallAndEquipsOwnedDecks()
     {
-        Start(app => app.UserItem.star = 150);
+        Start(app => app.UserItem.star = Data.GetCardDeckData(3).cost + 50);
+        int cookie = Data.GetCardDeckData(3).cost, gold = Data.GetCardDeckData(11).cost;
         Open("CardDeckShop");
         string list = GameRun.Do($"tree \"{Grid}#3\"");
         Assert.Contains("Title \"" + Data.GetCardName(3) + "\"", list);
-        Assert.Contains("Label \"100\"", list);
+        Assert.Contains($"Label \"{cookie}\"", list);
 
         Send(Grid + "#3", "OnClickBtn");
-        Assert.Contains(Says("cardpurchase", 100, Data.GetCardName(3)), Text);
+        Assert.Contains(Says("cardpurchase", cookie, Data.GetCardName(3)), Text);
         Ok();
         Assert.Equal(50, App.UserItem.star);
         Assert.True(App.IsOwnCard(3));
 
         Send(Grid + "#10", "OnClickBtn");
-        Assert.Contains(Says("starnotenough", 400 - 50), Text);
+        Assert.Contains(Says("starnotenough", gold - 50), Text);
         Ok();
         Assert.False(App.IsOwnCard(11));
 
@@ -180,14 +181,14 @@ public class ShopTests
     public void DetailViewStepsThroughDecksAndFlipsACard()
     {
         Start();
-        Open("CardDeckShop");
+        System.IO.File.WriteAllText("/tmp/JG-dbg.txt", Open("CardDeckShop"));
         string detail = Shop + "/Bg/CardDeckShop/DetailObj";
 
         Send(Shop, "OnClickDetail 3");
         Assert.Contains("Content \"" + Data.GetCardDesc(3) + "\"", GameRun.Do($"tree \"{detail}\""));
         Send(Shop, "OnClickDetailRight");
         Assert.Contains("Content \"" + Data.GetCardDesc(4) + "\"", GameRun.Do($"tree \"{detail}\""));
-        Assert.Contains("Label \"150\"", GameRun.Do($"tree \"{detail}/DetailBtnUiPanel\""));
+        Assert.Contains($"Label \"{Data.GetCardDeckData(4).cost}\"", GameRun.Do($"tree \"{detail}/DetailBtnUiPanel\""));
 
         GameRun.Do($"click \"{detail}/DetailScrollView/DetailCard(Clone)#4\"", "wait 1");
         Assert.Contains("Card_F [dog_B]", GameRun.Do($"tree \"{detail}/DetailScrollView/DetailCard(Clone)#4\""));

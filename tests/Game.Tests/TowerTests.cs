@@ -102,7 +102,7 @@ public class TowerTests
         Assert.False(AppManager.Instance.UserCook.IsMenuClear(3));
 
         GameRun.StartInLobby(app => { Clear(app, 1, 2, 3, 4, 5, 6, 7, 8); app.UserItem.coin = 900; });
-        GameRun.Do("click \"UI Root/ui_popup_cookmenuinfo/btn_ok\"", "wait 3", "click \"UI Root/ui_popup_cookmenuinfo/btn_cancel\"", "wait 3",
+        GameRun.Do("wait 3", "click \"UI Root/ui_popup_cookmenuinfo/btn_ok\"", "wait 3", "click \"UI Root/ui_popup_cookmenuinfo/btn_cancel\"", "wait 3",
             "click \"UI Root/MenuPurchase/Menu/BtnObj/Btn\"", "wait 6",
             "click \"UI Root/MenuPurchase/restaurant/BtnObj/Btn\"", "wait 2",
             "send \"UI Root/ui_popup_pushmessage\" OnClickReward", "wait 4");
@@ -152,9 +152,6 @@ public class TowerTests
         y = camera.position.y;
         UICamera.Drag(GameObject.Find(Tower + "/ui_content/Camera_View/ui_touchbox"), new Vector2(0f, -0.2f));
         Assert.NotEqual(y, camera.position.y);
-        Console.Error.WriteLine($"JFDBG y0={y} y1={camera.position.y} local={camera.localPosition.y} vi={tower.ViewIndex}");
-        GameRun.Do("wait 1");
-        Console.Error.WriteLine($"JFDBG after y={camera.position.y} local={camera.localPosition.y} vi={tower.ViewIndex}");
 
         GameRun.Do("click \"" + Store1 + "/ui_menu_2/ui_menu\"", "wait 1");
         string info = GameRun.Do("tree \"UI Root/ui_popup_cookmenuinfo\"");
