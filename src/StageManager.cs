@@ -95,8 +95,8 @@ public class StageManager : StateMachineBase
         bool isEaryEnd = false;
         if (EncryptedPlayerPrefs.HasKey(_EARLY))
         {
-            // Only a stored value of 0 counts as an early end; any other value, or no key at all,
-            // drops the stars, missions and streak below.
+            // A stored 0 marks a completed round (UIResult.PreCaclResult); any other value, or no
+            // key at all, drops the stars, missions and streak below.
             isEaryEnd = (EncryptedPlayerPrefs.GetInt(_EARLY) == 0) ? true : false;
         }
 
