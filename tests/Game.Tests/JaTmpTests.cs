@@ -42,6 +42,13 @@ public class JaTmpTests
             Do("wait 1");
         }
         Do("wait 2");
+        Do("click \"UI Root/BotUI/ItemIcons/NewGame\"");
+        Do("wait 1");
+        Do("tree \"UI Root/IngameUI\"");
+        Do("send \"UI Root/BotUI\" OnClickExit");
+        Do("wait 5");
+        log.AppendLine($"state {GameRun.Stage} popup {GameRun.Popup} coin {Object.FindObjectOfType<StageManager>()._coin}");
+        Do("tree \"UI Root/Result\"");
         log.AppendLine($"state {GameRun.Stage} popup {GameRun.Popup} tut {AppManager.Instance.UserPlay.tutorialIndex}");
         System.IO.File.WriteAllText("/tmp/JA/tut-cmds.txt", cmds.ToString());
         System.IO.File.WriteAllText("/tmp/JA/tut-log.txt", log.ToString());

@@ -181,8 +181,7 @@ public class ShopTests
     public void DetailViewStepsThroughDecksAndFlipsACard()
     {
         Start();
-        var t = UnityEngine.Resources.Load<UnityEngine.GameObject>("Prefab/Objectpool/CardDeck");
-        System.IO.File.WriteAllText("/tmp/JG-dbg.txt", (t is null) + " " + (t == null) + " " + UnityEngine.Headless.ResourcesPath + Open("CardDeckShop"));
+        Open("CardDeckShop");
         string detail = Shop + "/Bg/CardDeckShop/DetailObj";
 
         Send(Shop, "OnClickDetail 3");
