@@ -48,7 +48,13 @@ public class JaTmpTests
         Do("send \"UI Root/BotUI\" OnClickExit");
         Do("wait 5");
         log.AppendLine($"state {GameRun.Stage} popup {GameRun.Popup} coin {Object.FindObjectOfType<StageManager>()._coin}");
-        Do("tree \"UI Root/Result\"");
+        Do("send \"UI Root/Result\" ClickOkButton");
+        Do("wait 5");
+        log.AppendLine($"state {GameRun.Stage} popup {GameRun.Popup}");
+        if (GameRun.Popup == "ui_popup_mission") { Do("send \"UI Root/ui_popup_mission\" OnClickClose"); Do("wait 1"); }
+        Do("click \"UI Root/IngameUI/TouchToStart\"");
+        Do("wait 3");
+        log.AppendLine($"state {GameRun.Stage} popup {GameRun.Popup} games {AppManager.Instance.UserPlay.totalGameCount} deck {Cards._oneCardRandomIndex}/{Cards._oneCardGameNumber}");
         log.AppendLine($"state {GameRun.Stage} popup {GameRun.Popup} tut {AppManager.Instance.UserPlay.tutorialIndex}");
         System.IO.File.WriteAllText("/tmp/JA/tut-cmds.txt", cmds.ToString());
         System.IO.File.WriteAllText("/tmp/JA/tut-log.txt", log.ToString());
