@@ -144,7 +144,7 @@ public class RoundTests
         GameRun.StartInLobby();
         GameRun.Do("send \"UI Root/ui_popup_mission\" OnClickClose", "wait 1",
             "click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1",
-            "send \"UI Root/ui_popup_config\" OnClickThreeCardGameMode", "send \"UI Root/ui_popup_config\" OnPopupCancel", "wait 1");
+            "send \"UI Root/ui_popup_config\" OnClickThreeCardGameMode", "send \"UI Root/ui_popup_config\" OnClickClose", "wait 1");
         Assert.Equal(GameMode.Three, AppManager.Instance.UserOption.game_mode);
 
         // The next deal comes from a three-card deck and a tap on the stock turns three cards.
@@ -159,7 +159,7 @@ public class RoundTests
 
         // In game: the OkCancel "gamemodechange" switches back and deals again.
         GameRun.Do("send \"UI Root/BotUI\" SetGameModeInfo", "wait 1");
-        Assert.Equal("ui_popup_common", GameRun.Popup);
+        Assert.Contains("Switch to 1-card draw?", GameRun.Do("tree \"UI Root/ui_popup_common\""));
         GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", "wait 3");
         Assert.Equal(GameMode.One, AppManager.Instance.UserOption.game_mode);
         Assert.Equal(GAME_STATUS.GAMEPLAY, GameRun.Stage);

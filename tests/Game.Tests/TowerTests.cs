@@ -164,11 +164,18 @@ public class TowerTests
         Assert.False(AppManager.Instance.UserCook.IsMenuClear(4));
         GameRun.Do("click \"UI Root/ui_popup_cookmenuinfo/btn_cancel\"", "wait 4");
 
-        CookGuest guest = UnityEngine.Object.FindObjectsOfType<CookGuest>().First(g => g.transform.parent.name == "ui_cookstore_1(Clone)");
-        UICamera.Click(guest.gameObject);
-        GameRun.Do("frames 2");
-        var lines = DataManager.Instance.GetCookGuestTalkListByState(ExportCookGuestTalk.TalkState.Touch).Select(t => t.Text);
-        Assert.Contains(guest.GetComponentInChildren<UILabel>().text, lines);
+        // Guests come and go at random; a tap counts while one walks or waits, once a second.
+        var lines = DataManager.Instance.GetCookGuestTalkListByState(ExportCookGuestTalk.TalkState.Touch).Select(t => t.Text).ToList();
+        bool talked = false;
+        for (int i = 0; i < 20 && !talked; i++)
+        {
+            CookGuest guest = UnityEngine.Object.FindObjectsOfType<CookGuest>().FirstOrDefault(g => g.transform.parent.name == "ui_cookstore_1(Clone)");
+            if (guest != null) UICamera.Click(guest.gameObject);
+            GameRun.Do("frames 2");
+            talked = guest != null && lines.Contains(guest.GetComponentInChildren<UILabel>()?.text);
+            GameRun.Do("wait 1");
+        }
+        Assert.True(talked);
     }
 
     [Fact]
