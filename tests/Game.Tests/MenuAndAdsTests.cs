@@ -24,16 +24,7 @@ public class MenuAndAdsTests
     // Taps the top face-down stock card: a move, after which the game clock runs.
     static string Draw()
     {
-        Transform t = CardManager.Instance.AppearCardList.FindLast(c => c._status == CARD_STATUS.BACK).transform;
-        string path = "";
-        for (; t != null; t = t.parent)
-        {
-            int nth = 1;
-            for (int i = 0; t.parent != null && t.parent.GetChild(i) != t; i++)
-                if (t.parent.GetChild(i).name == t.name && t.parent.GetChild(i).gameObject.activeSelf) nth++;
-            path = "/" + t.name + (nth > 1 ? "#" + nth : "") + path;
-        }
-        return GameRun.Do($"click \"{path.Substring(1)}\"", "wait 1");
+        return GameRun.Do(GameRun.Click(CardManager.Instance.AppearCardList.FindLast(c => c._status == CARD_STATUS.BACK).transform), "wait 1");
     }
 
     // A won round through the game's own CheatComplete (the real win path is J8's), up to the

@@ -10,21 +10,7 @@ public class RoundTests
     static CardManager Cards => CardManager.Instance;
     static StageManager Stage => Object.FindObjectOfType<StageManager>();
 
-    // The host path of an object: "name#N" is the N-th active child of that name.
-    static string PathOf(Transform t)
-    {
-        string path = "";
-        for (; t != null; t = t.parent)
-        {
-            int nth = 1;
-            for (int i = 0; t.parent != null && t.parent.GetChild(i) != t; i++)
-                if (t.parent.GetChild(i).name == t.name && t.parent.GetChild(i).gameObject.activeSelf) nth++;
-            path = "/" + t.name + (nth > 1 ? "#" + nth : "") + path;
-        }
-        return "click \"" + path.Substring(1) + "\"";
-    }
-
-    static string Tap(CCard card) => GameRun.Do(PathOf(card.transform), "wait 1");
+    static string Tap(CCard card) => GameRun.Do(GameRun.Click(card.transform), "wait 1");
 
     static CCard TopOfStock => Cards.AppearCardList.Where(c => c._status == CARD_STATUS.BACK).OrderBy(c => c._depth).LastOrDefault();
 
@@ -56,7 +42,7 @@ public class RoundTests
         Assert.Equal(string.Concat(deck.Where(char.IsLetterOrDigit)),
             string.Concat(Cards.WholeCardList.Select(c => c._poolName.ToString()[0] + c._cardNum.ToString())));
 
-        GameRun.Do(PathOf(TopOfStock.transform), "wait 3"); // the clock starts with the first move
+        GameRun.Do(GameRun.Click(TopOfStock.transform), "wait 3"); // the clock starts with the first move
         Assert.True(Stage._gameTime >= 2);
         Assert.Contains("Label \"00:0" + (int)Stage._gameTime + "\"", GameRun.Do("tree \"UI Root/TopPanel/Time\""));
 
@@ -78,14 +64,16 @@ public class RoundTests
         return coins;
     }
 
-    // Taps the column tops and the waste card, drawing from the stock between rounds, until a tap
-    // moves a card; returns the coins the rule gives for that move.
+    // Taps the column tops and the waste card, drawing from the stock (and recycling it) between
+    // rounds, until a tap moves a card (not the one moved last, which may only go back); returns
+    // the coins the rule gives for that move.
+    static CCard _moved;
     static int PlayAMove()
     {
-        while (true)
+        for (int round = 0; round < 80; round++)
         {
             var tops = Cards.LineCardList.Where(l => l.Count > 1 || l.Count == 1 && l[0]._cardNum < 13).Select(l => l.Last()).Append(Cards._appear1Card);
-            foreach (CCard c in tops.Where(c => c != null).ToList())
+            foreach (CCard c in tops.Where(c => c != null && c != _moved).ToList())
             {
                 int moves = Cards.MoveInfoStack.Count;
                 CARD_POSITION from = c._position;
@@ -95,11 +83,12 @@ public class RoundTests
                 if (Cards.MoveInfoStack.Count == moves)
                     continue;
                 Assert.Equal(c._index, Cards.MoveInfoStack.Peek()._myIndex);
+                _moved = c;
                 return Reward(c, from, c._position, parentWasBack, parent == null);
             }
-            Assert.NotNull(TopOfStock);
-            Tap(TopOfStock);
+            GameRun.Do(TopOfStock == null ? EmptyStock : GameRun.Click(TopOfStock.transform), "wait 1");
         }
+        throw new Xunit.Sdk.XunitException("no move found");
     }
 
     [Fact]
@@ -122,19 +111,24 @@ public class RoundTests
         Assert.Equal(coin + reward, Stage._coin);
         Assert.Equal(coin, Cards.MoveInfoStack.Peek()._coin);
         Assert.Equal(reward > 0, Stage._combo > 0);
+        for (int n = 0; Stage._coin < 6 && n < 20; n++)
+            PlayAMove();
 
         // Recycle: a pass that played no waste card costs 3 coins.
         for (int pass = 0; pass < 2; pass++)
         {
-            while (TopOfStock != null)
+            for (int n = 0; TopOfStock != null; n++)
+            {
+                Assert.True(n < 30, $"stuck: proc {Cards._isCardProcessing} click {Cards._clickCardIndex} canAppear {Cards._canAppearCard} popup {GameRun.Popup} state {GameRun.Stage} clear {Cards._gameClear}");
                 Tap(TopOfStock);
+            }
             coin = Stage._coin;
             GameRun.Do(EmptyStock, "wait 1");
             Assert.All(Cards.AppearCardList, c => Assert.Equal(CARD_STATUS.BACK, c._status));
             Assert.Null(Cards._appear1Card);
             Assert.Equal((int)INDEX_KIND.APPEARBASE, Cards.MoveInfoStack.Peek()._resultIndex);
             if (pass == 1)
-                Assert.Equal(Mathf.Max(coin - 3, 0), Stage._coin);
+                Assert.Equal(coin - 3, Stage._coin);
         }
     }
 
@@ -176,7 +170,7 @@ public class RoundTests
     public void PauseSavesTheRoundAndTheNextStartResumesIt()
     {
         StartRound();
-        while (Stage._coin == 0)
+        for (int n = 0; Stage._coin == 0 && n < 20; n++)
             PlayAMove();
         GameRun.Do("wait 3");
         string board = Board();
@@ -187,7 +181,7 @@ public class RoundTests
 
         GameRun.Do("pause", "quit");
         string output = GameRun.Start(GameRun.Data);
-        while (Object.FindObjectOfType<StageManager>() == null || GameRun.Stage != GAME_STATUS.GAMEPLAY)
+        for (int n = 0; n < 1200 && (Object.FindObjectOfType<StageManager>() == null || GameRun.Stage != GAME_STATUS.GAMEPLAY); n++)
             output += GameRun.Do("frames 1");
         Assert.DoesNotContain("xception", output);
         Assert.InRange(Stage._gameTime, time, time + 0.1f);
