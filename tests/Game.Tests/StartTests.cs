@@ -19,3 +19,21 @@ public class StartTests
         Assert.Equal(7, AppManager.Instance.UserItem.star);
     }
 }
+
+public class PopupStackTests
+{
+    [Fact]
+    public void BackKeyClosesTheTopPopupFirst()
+    {
+        GameRun.StartInLobby(app => app.UserDailyMission.InitDailyMission()); // today's missions rolled: no mission popup
+        GameRun.Do("click \"UI Root/BotUI/LobbyIcons/ItemShop\"", "wait 1", "send \"UI Root/ui_popup_shop\" OnClickHint5", "wait 1");
+        Assert.Equal(2, UIPopupBase.PopupCount);
+        Assert.Equal("ui_popup_common", GameRun.Popup);
+
+        GameRun.Do("key Escape", "wait 1");
+        Assert.Equal("ui_popup_shop", GameRun.Popup);
+        GameRun.Do("key Escape", "wait 1");
+        Assert.Null(GameRun.Popup);
+        Assert.Equal(GAME_STATUS.LOBBY, GameRun.Stage);
+    }
+}
