@@ -90,7 +90,16 @@ public class SettingsAndSaveTests
         Assert.Equal("ui_popup_config", GameRun.Popup);
     }
 
-    static string FtpHost => Environment.GetEnvironmentVariable("FTP_HOST") ?? "ftp://127.0.0.1:2121";
+    // The game's FTP host setting, pointed at the local server (.ci/ftp-start) unless it is set.
+    static string FtpHost
+    {
+        get
+        {
+            if (Environment.GetEnvironmentVariable("FTP_HOST") == null)
+                Environment.SetEnvironmentVariable("FTP_HOST", "ftp://127.0.0.1:2121");
+            return Environment.GetEnvironmentVariable("FTP_HOST");
+        }
+    }
 
     // The transfer runs on a thread of its own: frames pass while it works, up to a bound.
     static void WaitForFtp()
