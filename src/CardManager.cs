@@ -4004,13 +4004,12 @@ public class CardManager : UnitySingleton<CardManager>
                     {
                         continue;
                     }
-                    // Only empty lines to the left of the king's own line are offered. The scan
-                    // stops at its own line.
+                    // Any empty line other than the king's own is offered.
                     for (int k = 0; k < _lineCardList.Length; k++)
                     {
                         if (i == k)
                         {
-                            break;
+                            continue;
                         }
                         if (_lineCardList[k].Count == 0)
                         {

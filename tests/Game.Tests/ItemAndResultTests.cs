@@ -66,6 +66,40 @@ public class ItemAndResultTests
         Assert.Equal(1, AppManager.Instance.UserItem.hint);
     }
 
+    // A king lying on a face-down card in line 1 has the empty lines to its right to go to; the
+    // other 50 cards wait face down in the stock.
+    [Fact]
+    public void HintOffersAKingAnEmptyLineToItsRight()
+    {
+        GameRun.StartInLobby(app => app.UserItem.hint = 2);
+        var d = new GameSaveData { _appear1Card = -1, _appear2Card = -1, _gameTime = 30f };
+        d._lineCardList = Enumerable.Range(0, 7).Select(_ => new List<int>()).ToArray();
+        d._resultCardList = Enumerable.Range(0, 4).Select(_ => new List<int>()).ToArray();
+        d._cardLineCount = new[] { 2, 0, 0, 0, 0, 0, 0 };
+        d._botBaseCollider = new[] { false, true, true, true, true, true, true };
+        var suits = new[] { POOL_NAME.HEART, POOL_NAME.SPADE, POOL_NAME.DIAMOND, POOL_NAME.CLOVER };
+        for (int i = 0; i < 52; i++)
+        {
+            bool inLine = i == 40 || i == 12; // the clover 2 face down, the heart king on it
+            d._wholeCardInfo.Add(new SAVE_CARD_INFO
+            {
+                _index = i, _isActive = true, _isActiveCard = i == 12, _cardNum = i % 13 + 1, _poolName = suits[i / 13],
+                _status = i == 12 ? CARD_STATUS.FRONT : CARD_STATUS.BACK, _depth = i == 12 ? 12 : 6,
+                _position = inLine ? CARD_POSITION.BOTTOM : CARD_POSITION.TOP, _line = CARD_LINE.ONE,
+                _parentCardIndex = i == 12 ? 40 : -1, _basePosLine = i == 40 ? CARD_LINE.ONE : CARD_LINE.NONE, _resultPosLine = CARD_LINE.NONE,
+            });
+            (inLine ? d._cardBaseList : d._appearCardList).Add(i);
+        }
+        d._lineCardList[0].AddRange(new[] { 40, 12 });
+        EncryptedPlayerPrefs.SetString("SAVED_GAME_DATA", ConvertData.SaveData(d));
+        GameRun.Do("quit");
+        GameRun.Start(GameRun.Data);
+        GameRun.Do("wait 10", "click \"UI Root/BotUI/ItemIcons/Hint\"", "frames 2");
+
+        Assert.Equal(1, AppManager.Instance.UserItem.hint);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<CObject>(), c => c.name.Contains("HEARTHINT"));
+    }
+
     [Fact]
     public void UndoTakesBackTheStockPassAndItsCoins()
     {
