@@ -1,7 +1,6 @@
 // The host's core, shared by Program and the tests: starts the game on the stand-in engine and
 // runs one command line at a time, returning what it printed. Time only moves on commands.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -38,8 +37,7 @@ public static class GameHost
 		{
 			case "wait": Headless.StepSeconds(Parse<float>(Arg(a, 0))); break;
 			case "frames": Headless.Step(Parse<int>(Arg(a, 0))); break;
-			case "click": var target = Find(Arg(a, 0)); Act(() => UICamera.Click(target)); break;
-			case "send": var receiver = Find(Arg(a, 0)); Act(() => Send(receiver, Arg(a, 1), a.Length > 2 ? a[2] : null)); break;
+			case "click": var target = Find(Arg(a, 0)); Act(() => Tapped(target, UICamera.Click(target))); break;
 			case "gui": var text = Arg(a, 0); Act(() => Headless.ClickGUIButton(text)); break; // an OnGUI button, by its text
 			case "key": var key = Parse<KeyCode>(Arg(a, 0)); Act(() => Headless.SetKeyDown(key)); Headless.Step(); break; // down, then up
 			case "tree": Console.Write(Tree(a.Length > 0 ? new[] { Find(a[0]).transform } : Roots(), 0)); break;
@@ -48,7 +46,7 @@ public static class GameHost
 				Act(() => Firebase.Messaging.FirebaseMessaging.Deliver(data)); break;
 			case "pause": case "resume": Act(() => Headless.SendApplicationPause(command == "pause")); break;
 			case "quit": Headless.SendApplicationQuit(); Stopped = true; break;
-			default: throw new CommandError($"unknown command '{command}' (wait, frames, click, send, gui, key, tree, net, push, pause, resume, quit)");
+			default: throw new CommandError($"unknown command '{command}' (wait, frames, click, gui, key, tree, net, push, pause, resume, quit)");
 		}
 	}
 
@@ -60,24 +58,16 @@ public static class GameHost
 		Headless.Step();
 	}
 
-	// Calls the method a button binding names (EventDelegate / SendMessage) on the object's
-	// components, with the argument parsed to the parameter's type.
-	static void Send(GameObject go, string method, string arg)
+	// Says where a tap went when it did not take the object named (a finger can't reach it there).
+	static void Tapped(GameObject target, GameObject hit)
 	{
-		int given = arg == null ? 0 : 1;
-		foreach (var component in Scripts(go))
-		{
-			var m = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.FirstOrDefault(x => x.Name == method && x.GetParameters().Count(p => !p.IsOptional) <= given && x.GetParameters().Length >= given);
-			if (m == null)
-				continue;
-			var args = m.GetParameters().Select((p, i) => i < given ? Parse(arg, p.ParameterType) : p.DefaultValue).ToArray();
-			if (m.Invoke(component, args) is IEnumerator routine)
-				component.StartCoroutine(routine);
-			return;
-		}
-		throw new CommandError($"no component of '{go.name}' has a method {method} taking {given} argument(s)");
+		if (hit == null)
+			Console.WriteLine("tap reached nothing: no active object with an enabled collider is there");
+		else if (hit != target)
+			Console.WriteLine("tap landed on " + PathOf(hit.transform));
 	}
+
+	static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
 	static T Parse<T>(string text) => (T)Parse(text, typeof(T));
 

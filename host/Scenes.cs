@@ -1,7 +1,8 @@
 // The scene table: what each scene file of the game held, written as code (scene files are not
 // in the first commit). Objects made here are blank art: a missing child or concrete component
 // that the code looks up appears on demand, so only what that rule can't give is listed: the
-// objects found by name or type, abstract lookups, inactive children, tags and serialized fields.
+// objects found by name or type, abstract lookups, inactive children, tags, serialized fields,
+// positions the code reads, and the buttons the editor bound to a handler.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,9 +35,11 @@ public static class Scenes
 		Make("StageManager", typeof(StageManager));
 		UIRootWithCamera();
 		Make("UI Root/TopPanel", typeof(UIPanel), typeof(TopUI));
-		Make("UI Root/BotUI", typeof(BotUI));
+		var botUI = Make("UI Root/BotUI", typeof(BotUI)).GetComponent<BotUI>();
 		foreach (var choice in new[] { "Exit", "Retry", "NewGame" }) // the New-game choices open on a tap
-			Inactive(Make("UI Root/BotUI/ItemIcons/NewGame/" + choice));
+			Inactive(Button("UI Root/BotUI/ItemIcons/NewGame/" + choice, botUI, "OnClick" + choice));
+		Button("UI Root/BotUI/ItemIcons/GameMode", botUI, "SetGameModeInfo");
+		Button("UI Root/BotUI/LobbyIcons/StickyGame", botUI, "OnClickStickyGame");
 
 		var anim = Make("UI Root/CardParent", typeof(Animation)).GetComponent<Animation>();
 		foreach (var clip in new[] { "UICardBgDown", "UICardBgUp" })
@@ -45,11 +48,11 @@ public static class Scenes
 		Make("UI Root/CardParent/BG/DropObj/DropBtn", typeof(UISprite), typeof(BoxCollider2D));
 		Make("UI Root/CardParent/BG/AdsBalloon/Balloon", typeof(Animator));
 		Make("UI Root/CardParent/BG/AdsBalloon/Balloon/Bear", typeof(UI2DSprite));
-		Make("UI Root/CardParent/BG/AdsBalloon", typeof(AudioSource), typeof(AdsBalloon));
+		Button("UI Root/CardParent/BG/AdsBalloon/Balloon", Make("UI Root/CardParent/BG/AdsBalloon", typeof(AudioSource), typeof(AdsBalloon)).GetComponent<AdsBalloon>(), "OnClickBalloon");
 		Make("UI Root/CardParent/UITopPos");
 		Inactive(Make("UI Root/CardParent/NewUITopPos/nomorehint", typeof(UILabel)));
 		Inactive(Make("UI Root/CardParent/TutorialManager/Popup"));
-		Make("UI Root/CardParent/TutorialManager", typeof(TutorialManager));
+		Button("UI Root/CardParent/TutorialManager/Popup/Bubble", Make("UI Root/CardParent/TutorialManager", typeof(TutorialManager)).GetComponent<TutorialManager>(), "ClickBubble");
 
 		const string cards = "UI Root/CardParent/CardManager";
 		Make(cards + "/BackCard/Back", typeof(UISprite), typeof(BoxCollider2D), typeof(AppearCard));
@@ -57,21 +60,28 @@ public static class Scenes
 			Make(cards + "/AppearCard/Pos" + i);
 		for (int i = 1; i <= 4; i++)
 			CardBase(cards + "/u" + i, "UpBase", INDEX_KIND.RESULT_1 + i - 1, CARD_LINE.ONE + i - 1); // a result pile's line indexes the result lists
-		for (int i = 1; i <= 7; i++)
-			CardBase(cards + "/" + i, "BotBase", INDEX_KIND.BOT_1 + i - 1, CARD_LINE.ONE + i - 1);
-		Make(cards, typeof(UIWidget), typeof(AudioSource), typeof(CardManager))
-			.GetComponent<CardManager>()._tutorialComboAni = new AnimationClip { name = "comboAni" };
+		for (int i = 1; i <= 7; i++) // the seven lines side by side, a card's width apart
+			CardBase(cards + "/" + i, "BotBase", INDEX_KIND.BOT_1 + i - 1, CARD_LINE.ONE + i - 1).transform.localPosition = new Vector3(-300f + 100f * (i - 1), 0f, 0f);
+		var cardManager = Make(cards, typeof(UIWidget), typeof(AudioSource), typeof(CardManager)).GetComponent<CardManager>();
+		cardManager._tutorialComboAni = new AnimationClip { name = "comboAni" };
+		Button("UI Root/CardParent/BG/DropObj/DropBtn", cardManager, "OnCLickDropDown");
 
 		Make("UI Root/IngameUI/TouchToStart", typeof(UILabel), typeof(BoxCollider2D), typeof(StartCheck))
 			.GetComponent<UILabel>().text = "Touch to Start";
-		Inactive(Make("UI Root/IngameUI/NewGamePanel"));
+		// The New-game choices' overlay: a dimmed screen above the table; a tap on it closes them.
+		var newGamePanel = Make("UI Root/IngameUI/NewGamePanel", typeof(UIPanel), typeof(UISprite));
+		newGamePanel.GetComponent<UIPanel>().depth = 50;
+		newGamePanel.GetComponent<UISprite>().SetDimensions(Screen.width, Screen.height);
+		Inactive(Button("UI Root/IngameUI/NewGamePanel", botUI, "OnClickNewGameBG"));
 		Make("UI Root/IngameUI", typeof(IngameUIController));
 
 		Inactive(Make("UI Root/WinningStreak/Container/Bg", typeof(Animation)));
 		Make("UI Root/WinningStreak", typeof(UIWinningStreak));
 
-		Make("UI Root/Result", typeof(UIResult));
+		var result = Make("UI Root/Result", typeof(UIResult)).GetComponent<UIResult>();
 		Inactive(Make("UI Root/Result/UIObject", typeof(Animation)));
+		Button("UI Root/Result/UIObject/OkBtn", result, "ClickOkButton");
+		Button("UI Root/Result/UIObject/DoubleAd", result, "OnClickDoubleAd");
 		Make("UI Root/Result/UIObject/BG", typeof(BoxCollider2D), typeof(ClickResultBG));
 
 		Make("UI Root/MenuPurchase", typeof(MenuPurchase));
@@ -106,13 +116,14 @@ public static class Scenes
 	}
 
 	// A card slot: a dragged card reads the tag of the slot it drops on; Awake reads the index.
-	static void CardBase(string path, string tag, INDEX_KIND index, CARD_LINE line)
+	static GameObject CardBase(string path, string tag, INDEX_KIND index, CARD_LINE line)
 	{
 		var go = Make(path, typeof(UISprite), typeof(BoxCollider2D), typeof(CardBasePos));
 		go.tag = tag;
 		var slot = go.GetComponent<CardBasePos>();
 		slot._indexKind = index;
 		slot._cardLine = line;
+		return go;
 	}
 
 	static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
@@ -139,4 +150,8 @@ public static class Scenes
 	}
 
 	static void Inactive(GameObject go) => go.SetActive(false);
+
+	// A button the editor bound to a handler of a scene script, as a prefab's "->" line binds one.
+	static GameObject Button(string path, MonoBehaviour target, string method) =>
+		UIButton.Bind(Make(path), target, method).gameObject;
 }

@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UICamera (and its BetterList): the UI cameras, the touch being processed, and the
-// delivery of OnPress / OnClick / OnDrag messages to a GameObject. There is no raycasting: the host names
-// the object it taps through the stand-in-only Click / Drag helpers.
+// delivery of OnPress / OnClick / OnDrag messages to a GameObject. The host names the object under the
+// finger through the stand-in-only Click / Drag helpers; a tap lands where NGUI's raycast would put it.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -89,21 +89,93 @@ public class UICamera : MonoBehaviour
 		}
 	}
 
-	// Stand-in only (not NGUI API): a tap on go, as UICamera delivers it: OnPress(true),
-	// OnPress(false), OnClick, with currentTouch set meanwhile.
-	public static void Click(GameObject go)
+	// Stand-in only (not NGUI API): a finger's tap on go's spot. It holds mouse button 0 down for the
+	// next frame, as a touch does, and lands on what NGUI's raycast picks there (see Raycast), which
+	// gets OnPress(true), OnPress(false), OnClick, with currentTouch set meanwhile. Returns that
+	// object, or null when the tap reached nothing.
+	public static GameObject Click(GameObject go)
 	{
-		MouseOrTouch touch = Press(go);
+		Input.PressMouse(0);
+		GameObject hit = Raycast(go);
+		if (hit == null)
+		{
+			return null;
+		}
+		MouseOrTouch touch = Press(hit);
 		try
 		{
-			Notify(go, "OnPress", true);
-			Notify(go, "OnPress", false);
-			Notify(go, "OnClick", null);
+			Notify(hit, "OnPress", true);
+			Notify(hit, "OnPress", false);
+			Notify(hit, "OnClick", null);
 		}
 		finally
 		{
 			Release(touch);
 		}
+		return hit;
+	}
+
+	// What a finger on go's spot touches: only an active object with an enabled collider; among the
+	// colliders there (go, its siblings at the same position, such as a pile of cards, and full-screen
+	// ones, such as a popup's background) the one drawn on top, go on a tie.
+	private static GameObject Raycast(GameObject go)
+	{
+		if (!TakesTouches(go))
+		{
+			return null;
+		}
+		GameObject best = go;
+		int bestDepth = RaycastDepth(go);
+		Transform t = go.transform;
+		foreach (Collider2D col in FindObjectsOfType<Collider2D>())
+		{
+			GameObject other = col.gameObject;
+			bool there = other.transform.parent == t.parent && (other.transform.position - t.position).sqrMagnitude < 1e-6f;
+			if (other == go || !TakesTouches(other) || !(there || FullScreen(other)))
+			{
+				continue;
+			}
+			int depth = RaycastDepth(other);
+			if (depth > bestDepth)
+			{
+				best = other;
+				bestDepth = depth;
+			}
+		}
+		return best;
+	}
+
+	private static bool TakesTouches(GameObject go)
+	{
+		Collider2D col = go.GetComponent<Collider2D>();
+		return NGUITools.GetActive(go) && col != null && col.enabled;
+	}
+
+	private static bool FullScreen(GameObject go)
+	{
+		UIWidget w = go.FindComponent(typeof(UIWidget)) as UIWidget;
+		return w != null && w.width >= Screen.width && w.height >= Screen.height;
+	}
+
+	// How high go is drawn: its panel's depth, then the top depth of the drawn widgets that are its
+	// own (on it, or below it and not under another collider).
+	private static int RaycastDepth(GameObject go)
+	{
+		UIPanel panel = NGUITools.FindInParents<UIPanel>(go);
+		int depth = 0;
+		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>())
+		{
+			Transform owner = w.transform;
+			while (owner != go.transform && owner.GetComponent<Collider2D>() == null)
+			{
+				owner = owner.parent;
+			}
+			if (owner == go.transform && w.enabled && w.depth > depth)
+			{
+				depth = w.depth;
+			}
+		}
+		return (panel != null ? panel.depth * 1000 : 0) + depth;
 	}
 
 	// Stand-in only (not NGUI API): a drag on go by delta: OnPress(true), OnDrag(delta),

@@ -134,6 +134,9 @@ namespace UnityEngine
 	//   child/path: Types    a child with components ("!inactive" makes it inactive)
 	//   [child/]Type.field = path  a serialized field of a component of the root (or of that child) set to
 	//                        the object at path (GameObject or component)
+	//   child/path -> Method [argument]  a button the editor bound: the child gets a collider and a
+	//                        UIButton calling Method of the root's script that has it
+	//   "!fullscreen" in a child's types sizes its widget to the screen (a popup's background)
 	//   # comment
 	internal static class Prefab
 	{
@@ -158,9 +161,19 @@ namespace UnityEngine
 				}
 				if (line.Length == 0)
 					continue;
+				int arrow = line.IndexOf("->", StringComparison.Ordinal);
 				int eq = line.IndexOf('=');
 				int colon = line.IndexOf(':');
-				if (eq >= 0)
+				if (arrow >= 0)
+				{
+					GameObject button = root._transform.Find(line.Substring(0, arrow).Trim())._go;
+					string[] call = line.Substring(arrow + 2).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+					MonoBehaviour target = root._components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(m => m.Name == call[0]));
+					if (target is null)
+						throw new FormatException("Prefab " + name + ": no script of the root has " + call[0]);
+					UIButton.Bind(button, target, call[0], call.Length > 1 ? call[1] : null);
+				}
+				else if (eq >= 0)
 				{
 					string left = line.Substring(0, eq).Trim();
 					int dot = left.LastIndexOf('.');
@@ -187,7 +200,10 @@ namespace UnityEngine
 						child._activeSelf = false;
 						types = types.Substring("!inactive".Length);
 					}
-					AddComponents(child, types);
+					bool fullScreen = types.Contains("!fullscreen");
+					AddComponents(child, types.Replace("!fullscreen", ""));
+					if (fullScreen)
+						((UIWidget)(child.FindComponent(typeof(UIWidget)) ?? child.AddComponent(typeof(UIWidget)))).SetDimensions(Screen.width, Screen.height);
 				}
 				else
 				{
