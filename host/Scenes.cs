@@ -50,7 +50,9 @@ public static class Scenes
 		Make("UI Root/CardParent/BG/AdsBalloon/Balloon/Bear", typeof(UI2DSprite));
 		Button("UI Root/CardParent/BG/AdsBalloon/Balloon", Make("UI Root/CardParent/BG/AdsBalloon", typeof(AudioSource), typeof(AdsBalloon)).GetComponent<AdsBalloon>(), "OnClickBalloon");
 		Make("UI Root/CardParent/UITopPos");
-		Inactive(Make("UI Root/CardParent/NewUITopPos/nomorehint", typeof(UILabel)));
+		var noMoreHint = Make("UI Root/CardParent/NewUITopPos/nomorehint", typeof(UILabel), typeof(UILocaleText));
+		noMoreHint.GetComponent<UILocaleText>().findKey = "nomorehint";
+		Inactive(noMoreHint);
 		Inactive(Make("UI Root/CardParent/TutorialManager/Popup"));
 		Button("UI Root/CardParent/TutorialManager/Popup/Bubble", Make("UI Root/CardParent/TutorialManager", typeof(TutorialManager)).GetComponent<TutorialManager>(), "ClickBubble");
 
@@ -105,7 +107,9 @@ public static class Scenes
 		var camera = Make("Main Camera", typeof(Camera), typeof(TestCameraEffect));
 		UIRootWithCamera();
 		Make("UI Root/btn", typeof(UISprite), typeof(BoxCollider2D));
-		Make("TestNohScript", typeof(TestNohScript)).GetComponent<TestNohScript>()._camera = camera.GetComponent<Camera>();
+		var test = Make("TestNohScript", typeof(TestNohScript)).GetComponent<TestNohScript>();
+		test._camera = camera.GetComponent<Camera>();
+		test.order_notify = new ApiProtocol.ApiPayOrderNotify(); // a serialized field holds an empty object until an order replaces it
 	}
 
 	// NGUI's root on the UI layer with its panel and event camera, as NGUI's own menu makes it.

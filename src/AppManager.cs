@@ -222,7 +222,8 @@ public class AppManager : UnitySingleton<AppManager>
 
     /// <summary>
     /// Reads the saved user data again after a cloud restore and brings what depends on it up to
-    /// date: cooking progress, missions, the deck buff and the coin and star displays.
+    /// date: cooking progress, missions, the deck buff, sound volumes, card position and the coin
+    /// and star displays.
     /// </summary>
     public void ReloadUserDataSync()
     {
@@ -233,6 +234,9 @@ public class AppManager : UnitySingleton<AppManager>
         UserMission.SyncMainMission();
         SetUserCardBuffData();
         Language = UserOption.language;
+        // The loaded options the settings popup applies at once.
+        SetUserSoundVolume();
+        UnitySingleton<CardManager>.Instance.SwitchCardPos();
 
         AppEventMessage(AppEventType.CoinChange);
         AppEventMessage(AppEventType.StarChange);
@@ -351,7 +355,7 @@ public class AppManager : UnitySingleton<AppManager>
     /// Records a finished game of time seconds: play time always, and for a win the win count,
     /// best time and average time. Times are stored as TimeSpan ticks.
     /// </summary>
-    public void SetGameRecord(int time, bool win = true)
+    public void SetGameRecord(int time, bool win = false)
     {
         long ticks = TimeSpan.FromSeconds(time).Ticks;
         UserPlay.totalGameTime += ticks;

@@ -40,8 +40,6 @@ public class IntroScene : StateMachineBase
 		root_panel = NGUITools.CreateUI(false, 5);
 		root_trans = root_panel.transform;
 		_splashAni = root_trans.Find("ui_title/title").GetComponent<UnityEngine.Animation>();
-		editor_mode = root_trans.Find("ui_title/editor_mode").gameObject;
-		UIButtonEvent.Get(editor_mode).onClick = () => UIPopupBase.Push("ui_popup_editoritem");
 
 		CurrentState = State.StartState;
 	}

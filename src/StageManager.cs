@@ -601,7 +601,7 @@ public class StageManager : StateMachineBase
         yield return null;
 
         // The record is saved before the result UI opens.
-        _appManager.SetGameRecord((int)_gameTime);
+        _appManager.SetGameRecord((int)_gameTime, true);
         _appManager.UserInfoSave();
 
         UnitySingleton<UIResult>.Instance.OpenResultUI();

@@ -401,18 +401,19 @@ public class UIResult : UnitySingleton<UIResult>
 
             iCoin += _stageManager._coin;
 
+            // An early end credits the base coins only, as ResultProc shows it.
             int timeBonus = GetTimeBonus();
-            if (timeBonus > 0)
+            if (isComplete && timeBonus > 0)
             {
                 iCoin += timeBonus;
             }
 
-            if (UnitySingleton<AppManager>.Instance.UserPlay.winningStreak > 1)
+            if (isComplete && UnitySingleton<AppManager>.Instance.UserPlay.winningStreak > 1)
             {
                 iCoin += Mathf.CeilToInt(_stageManager._coin * GetWinningStreakPercent());
             }
 
-            if (UnitySingleton<AppManager>.Instance.UserOption.game_mode == GameMode.Three)
+            if (isComplete && UnitySingleton<AppManager>.Instance.UserOption.game_mode == GameMode.Three)
             {
                 iCoin += Mathf.CeilToInt(_stageManager._coin*UnitySingleton<FirebaseDatabaseManager>
                     .Instance._threeCardBonus);
@@ -422,7 +423,7 @@ public class UIResult : UnitySingleton<UIResult>
                 .GetCardDeckData(UnitySingleton<AppManager>.Instance.UserItem.currentCardDeck);
             // The card deck effect is added here regardless of kind. A STAR deck's effect is also
             // added to stars below.
-            if (cardData.effect > 0)
+            if (isComplete && cardData.effect > 0)
             {
                 iCoin += cardData.effect;
             }

@@ -30,23 +30,4 @@ public class DevToolTests
         GameRun.Do("gui \"Load Scene 2\"", "wait 0.5");
         Assert.Equal((int)SceneName.Lobby, SceneManager.GetActiveScene().buildIndex);
     }
-
-    [Fact]
-    public void EditorPopupFromTitleEditsItemsAndDeletesData()
-    {
-        GameRun.Start();
-        GameRun.Do("frames 2", "click \"UI Root/ui_title/editor_mode\"");
-        Assert.Equal("ui_popup_editoritem", GameRun.Popup);
-        GameRun.Do("click \"UI Root/ui_popup_editoritem/ui_item/ui_coin/btn_right\"", "click \"UI Root/ui_popup_editoritem/ui_item/ui_hint/btn_right\"",
-            "click \"UI Root/ui_popup_editoritem/btn_fps\"", "click \"UI Root/ui_popup_editoritem/btn_save\"", "wait 10");
-        Assert.Equal((1, 1), (AppManager.Instance.UserItem.coin, AppManager.Instance.UserItem.hint));
-        Assert.NotNull(AppManager.Instance.GetComponent<FPSDisplay>());
-
-        GameRun.Do("quit");
-        GameRun.Start(GameRun.Data);
-        string output = GameRun.Do("frames 2", "click \"UI Root/ui_title/editor_mode\"", "click \"UI Root/ui_popup_editoritem/btn_delete\"", "wait 12");
-        Assert.DoesNotContain("Exception", output);
-        Assert.Equal((0, 0), (AppManager.Instance.UserItem.coin, AppManager.Instance.UserPlay.tutorialIndex));
-        Assert.Equal((int)SceneName.Lobby, SceneManager.GetActiveScene().buildIndex);
-    }
 }
