@@ -40,11 +40,12 @@ public class ItemAndResultTests
 
     static int Mission(int category) { return AppManager.Instance.UserMission.MissionData[category].count; }
 
-    // A returning player's round, started at TouchToStart, with the given items.
+    // A returning player's round, started at TouchToStart once today's mission board is closed,
+    // with the given items.
     static CardManager StartRound(int items)
     {
         GameRun.StartInLobby(app => { app.UserItem.hint = items; app.UserItem.undo = items; app.UserItem.shuffle = items; });
-        GameRun.Do("click \"UI Root/IngameUI/TouchToStart\"", "wait 6");
+        GameRun.Do("click \"UI Root/ui_popup_mission/Bg/btn_close\"", "wait 1", "click \"UI Root/IngameUI/TouchToStart\"", "wait 6");
         Assert.Equal(GAME_STATUS.GAMEPLAY, GameRun.Stage);
         return UnityEngine.Object.FindObjectOfType<CardManager>();
     }
@@ -139,7 +140,7 @@ public class ItemAndResultTests
         string output = GameRun.Do("click \"UI Root/BotUI/ItemIcons/" + item + "\"", "wait 1", "tree \"UI Root/ui_popup_common\"");
         Assert.Contains("ui_text \"" + UnitySingleton<DataManager>.Instance.GetGameText("no" + item.ToLower() + "item"), output);
 
-        GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", "wait 1");
+        GameRun.Do("click \"UI Root/ui_popup_common/btn_ok\"", "wait 1");
         Assert.Equal("ui_popup_shop", GameRun.Popup);
     }
 
@@ -153,11 +154,11 @@ public class ItemAndResultTests
         string output = GameRun.Do("wait 10", "tree \"UI Root/ui_popup_common\"");
         Assert.Contains("Finish the game automatically?", output);
 
-        GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", "wait 15");
+        GameRun.Do("click \"UI Root/ui_popup_common/btn_ok\"", "wait 15");
         Assert.Equal(GAME_STATUS.RESULT, GameRun.Stage);
         Assert.Contains("Coin \"640\"", GameRun.Do("tree \"UI Root/Result\""));
 
-        GameRun.Do("send \"UI Root/Result\" ClickOkButton", "wait 5");
+        GameRun.Do("click \"UI Root/Result/UIObject/OkBtn\"", "wait 5");
         Assert.Contains(GameRun.Stage, new[] { GAME_STATUS.LOBBY, GAME_STATUS.MENU_PURCHASE });
         GameRun.Do("quit");
         GameRun.Start(GameRun.Data);
@@ -168,6 +169,25 @@ public class ItemAndResultTests
         Assert.Equal(1, Mission(1));
     }
 
+    // The victory animation runs over five seconds; a tap anywhere, even one that reaches no
+    // button, ends it and shows the result at once.
+    [Fact]
+    public void ATapAnywhereSkipsTheVictoryAnimation()
+    {
+        GameRun.StartInLobby();
+        SaveNearWonGame(0, 30f);
+        GameRun.Do("quit");
+        GameRun.Start(GameRun.Data);
+        GameRun.Do("wait 10", "click \"UI Root/ui_popup_common/btn_ok\"");
+        for (int n = 0; n < 600 && GameRun.Stage != GAME_STATUS.CARD_DIRECT; n++)
+            GameRun.Do("frames 1");
+        GameRun.Do("wait 1");
+        Assert.Equal(GAME_STATUS.CARD_DIRECT, GameRun.Stage);
+
+        Assert.Contains("tap reached nothing", GameRun.Do("click \"UI Root\""));
+        Assert.Equal(GAME_STATUS.RESULT, GameRun.Stage);
+    }
+
     [Fact]
     public void CancelledAutoCompleteLeavesTheManualButton()
     {
@@ -175,7 +195,7 @@ public class ItemAndResultTests
         SaveNearWonGame(0, 30f);
         GameRun.Do("quit");
         GameRun.Start(GameRun.Data);
-        GameRun.Do("wait 10", "send \"UI Root/ui_popup_common\" OnPopupCancel", "wait 1");
+        GameRun.Do("wait 10", "click \"UI Root/ui_popup_common/btn_cancel\"", "wait 1");
         Assert.Equal(GAME_STATUS.GAMEPLAY, GameRun.Stage);
 
         GameRun.Do("click \"UI Root/BotUI/ItemIcons/AutoComplete\"", "wait 15");

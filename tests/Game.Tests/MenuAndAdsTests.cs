@@ -6,7 +6,15 @@ using Xunit;
 // J9 double ad, J10 pause menu, J11 in-game New-game menu, J14 ads balloon, J30 back key.
 public class MenuAndAdsTests
 {
-    const string Pause = "\"UI Root/ui_popup_pause\"", Common = "\"UI Root/ui_popup_common\"", Result = "\"UI Root/Result\"";
+    const string Common = "\"UI Root/ui_popup_common\"", Result = "\"UI Root/Result\"";
+    // The buttons a finger taps.
+    const string Ok = "click \"UI Root/ui_popup_common/btn_ok\"", Cancel = "click \"UI Root/ui_popup_common/btn_cancel\"";
+    const string ResultOk = "click \"UI Root/Result/UIObject/OkBtn\"", DoubleAd = "click \"UI Root/Result/UIObject/DoubleAd\"";
+    const string Balloon = "click \"UI Root/CardParent/BG/AdsBalloon/Balloon\"";
+
+    static string PauseButton(string name) => $"click \"UI Root/ui_popup_pause/Bg/{name}\"";
+    // The New-game choices stand on the overlay once the NewGame button has opened them.
+    static string NewGameChoice(string name) => $"click \"UI Root/IngameUI/NewGamePanel/NewGame/{name}\"";
 
     static StageManager StageObj => UnityEngine.Object.FindObjectOfType<StageManager>();
 
@@ -31,7 +39,9 @@ public class MenuAndAdsTests
     // offered OK / double buttons.
     static string WonResult()
     {
-        string o = InGame() + GameRun.Do($"send \"UI Root/CardParent/CardManager\" CheatComplete", "wait 10");
+        string o = InGame();
+        CardManager.Instance.CheatComplete();
+        o += GameRun.Do("wait 10");
         Assert.Equal(GAME_STATUS.RESULT, GameRun.Stage);
         return o;
     }
@@ -49,8 +59,8 @@ public class MenuAndAdsTests
         int ads = app.UserMission.GetCurrentCount(3), daily = app.UserDailyMission._currentDailyAds, won = ResultCoins();
         Assert.True(won > 0);
 
-        Assert.Contains("double your coins", GameRun.Do($"send {Result} OnClickDoubleAd", "frames 2", $"tree {Common}"));
-        Assert.DoesNotContain("DoubleAd", GameRun.Do($"send {Common} OnPopupOk", "wait 3", $"tree {Result}"));
+        Assert.Contains("double your coins", GameRun.Do(DoubleAd, "frames 2", $"tree {Common}"));
+        Assert.DoesNotContain("DoubleAd", GameRun.Do(Ok, "wait 3", $"tree {Result}"));
         Assert.Equal(2 * won, ResultCoins());
         Assert.Equal(0, app.UserItem.coin);
         Assert.Equal(ads + 1, app.UserMission.GetCurrentCount(3));
@@ -65,9 +75,9 @@ public class MenuAndAdsTests
     {
         WonResult();
         int ads = AppManager.Instance.UserMission.GetCurrentCount(3), won = ResultCoins();
-        GameRun.Do("net off", $"send {Result} OnClickDoubleAd", "frames 2", $"send {Common} OnPopupOk", "frames 2");
+        GameRun.Do("net off", DoubleAd, "frames 2", Ok, "frames 2");
         Assert.Contains("internet", Text(Common));
-        GameRun.Do($"send {Common} OnPopupOk", "wait 3");
+        GameRun.Do(Ok, "wait 3");
         Assert.Equal(won, ResultCoins());
         Assert.Equal(ads, AppManager.Instance.UserMission.GetCurrentCount(3));
         GameRun.Do("key Escape", "wait 5");
@@ -84,10 +94,10 @@ public class MenuAndAdsTests
         Assert.Equal((GameRun.Stage, GameRun.Popup, Time.timeScale), (GAME_STATUS.PAUSE, "ui_popup_pause", 0f));
 
         bool bgm = AppManager.Instance.UserOption.bgm;
-        GameRun.Do($"send {Pause} OnClickBgm", $"send {Pause} OnClickCardPosRight", $"send {Pause} OnClickResume", "frames 2");
+        GameRun.Do(PauseButton("Bgm"), PauseButton("CardPos/Right"), PauseButton("Resume"), "frames 2");
         Assert.Equal((GameRun.Stage, GameRun.Popup, Time.timeScale), (GAME_STATUS.GAMEPLAY, null, 1f));
 
-        GameRun.Do("key Escape", "frames 2", $"send {Pause} OnClickRetry", "wait 6");
+        GameRun.Do("key Escape", "frames 2", PauseButton("Retry"), "wait 6");
         Assert.Equal((GameRun.Stage, GameRun.Popup), (GAME_STATUS.GAMEPLAY, null));
         Assert.Equal(deal, Layout());
         Assert.Equal(0, CardManager.Instance._moveCount);
@@ -107,18 +117,18 @@ public class MenuAndAdsTests
     {
         InGame(app => app.UserPlay.winningStreak = streak);
         StageObj.SetGameCoin(coins);
-        GameRun.Do("key Escape", "frames 2", $"send {Pause} OnClickExit", "frames 2");
+        GameRun.Do("key Escape", "frames 2", PauseButton("Exit"), "frames 2");
         if (ask != null)
         {
             string text = DataManager.Instance.GetGameText(ask).Split('{')[0];
             Assert.Contains(text, Text(Common));
-            GameRun.Do($"send {Common} OnPopupOk", "frames 2");
+            GameRun.Do(Ok, "frames 2");
         }
         Assert.Equal(0, AppManager.Instance.UserPlay.winningStreak);
         Assert.Equal(after, GameRun.Stage);
         if (coins > 0)
         {
-            GameRun.Do("wait 5", $"send {Result} ClickOkButton", "wait 5");
+            GameRun.Do("wait 5", ResultOk, "wait 5");
             Assert.Equal((GAME_STATUS.LOBBY, coins), (GameRun.Stage, AppManager.Instance.UserItem.coin));
         }
     }
@@ -131,16 +141,16 @@ public class MenuAndAdsTests
         Draw();
         GameRun.Do("click \"UI Root/BotUI/ItemIcons/NewGame\"", "frames 2");
         Assert.Contains("Retry", GameRun.Do("tree \"UI Root/IngameUI/NewGamePanel\""));
-        GameRun.Do("send \"UI Root/BotUI\" OnClickRetry", "wait 6");
+        GameRun.Do(NewGameChoice("Retry"), "wait 6");
         Assert.Equal((deal, 0, 1), (Layout(), CardManager.Instance._moveCount, AppManager.Instance.UserPlay.winningStreak));
 
         StageObj.SetGameCoin(30);
-        GameRun.Do("click \"UI Root/BotUI/ItemIcons/NewGame\"", "frames 2", "send \"UI Root/BotUI\" OnClickNewGame", "frames 2", $"send {Common} OnPopupOk", "frames 2");
+        GameRun.Do("click \"UI Root/BotUI/ItemIcons/NewGame\"", "frames 2", NewGameChoice("NewGame"), "frames 2", Ok, "frames 2");
         Assert.Equal((GAME_STATUS.EALRYRESULT, 0), (GameRun.Stage, AppManager.Instance.UserPlay.winningStreak));
-        GameRun.Do("wait 5", $"send {Result} ClickOkButton", "wait 8");
+        GameRun.Do("wait 5", ResultOk, "wait 8");
         Assert.Equal((GAME_STATUS.GAMEPLAY, 30), (GameRun.Stage, AppManager.Instance.UserItem.coin));
 
-        GameRun.Do("click \"UI Root/BotUI/ItemIcons/NewGame\"", "frames 2", "send \"UI Root/BotUI\" OnClickExit", "frames 2");
+        GameRun.Do("click \"UI Root/BotUI/ItemIcons/NewGame\"", "frames 2", NewGameChoice("Exit"), "frames 2");
         Assert.Equal(GAME_STATUS.LOBBY, GameRun.Stage);
     }
 
@@ -152,15 +162,15 @@ public class MenuAndAdsTests
         GameRun.Do("wait 62");
         Assert.Contains("Bear", GameRun.Do("tree \"UI Root/CardParent/BG/AdsBalloon\""));
 
-        GameRun.Do("send \"UI Root/CardParent/BG/AdsBalloon\" OnClickBalloon", "frames 2");
+        GameRun.Do(Balloon, "frames 2");
         Assert.Contains("bonus item", Text(Common));
-        GameRun.Do($"send {Common} OnPopupCancel", "frames 2");
+        GameRun.Do(Cancel, "frames 2");
         Assert.False(StageObj._adsBalloon._isAdsBalloonComplete);
 
         var it = AppManager.Instance.UserItem;
-        GameRun.Do("send \"UI Root/CardParent/BG/AdsBalloon\" OnClickBalloon", "frames 2", $"send {Common} OnPopupOk", "wait 2");
+        GameRun.Do(Balloon, "frames 2", Ok, "wait 2");
         Assert.Equal("ui_popup_bonusitem", GameRun.Popup);
-        GameRun.Do("send \"UI Root/ui_popup_bonusitem\" OnClickReward", "frames 2");
+        GameRun.Do("click \"UI Root/ui_popup_bonusitem/Bg/btn_reward\"", "frames 2");
         int gained = it.hint + it.undo + it.shuffle;
         Assert.InRange(gained, 1, 2);
 
@@ -177,7 +187,7 @@ public class MenuAndAdsTests
         GameRun.StartInLobby();
         GameRun.Do("key Escape", "wait 1", "key Escape", "frames 2");
         Assert.Contains(DataManager.Instance.GetGameText("game_exit_msg"), Text(Common));
-        GameRun.Do($"send {Common} OnPopupOk", "frames 2");
+        GameRun.Do(Ok, "frames 2");
         Assert.True(Headless.QuitRequested);
 
         GameRun.Start();
@@ -193,7 +203,8 @@ public class MenuAndAdsTests
     public void BackKeyConfirmsResultOnceOkIsOffered(bool adFree)
     {
         InGame(app => app.UserOption.hasAdsSkip = adFree);
-        GameRun.Do($"send \"UI Root/CardParent/CardManager\" CheatComplete", "wait 1", "key Escape", "wait 10");
+        CardManager.Instance.CheatComplete();
+        GameRun.Do("wait 1", "key Escape", "wait 10");
         Assert.Equal((GAME_STATUS.RESULT, 0), (GameRun.Stage, AppManager.Instance.UserItem.coin));
         int won = ResultCoins();
         GameRun.Do("key Escape", "wait 5");

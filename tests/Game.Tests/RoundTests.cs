@@ -23,7 +23,7 @@ public class RoundTests
     {
         GameRun.StartInLobby();
         Assert.Equal("ui_popup_mission", GameRun.Popup);
-        GameRun.Do("send \"UI Root/ui_popup_mission\" OnClickClose", "wait 1");
+        GameRun.Do("click \"UI Root/ui_popup_mission/Bg/btn_close\"", "wait 1");
         setUp?.Invoke(AppManager.Instance);
         Assert.DoesNotContain("xception", GameRun.Do(TouchToStart, "wait 3"));
     }
@@ -132,13 +132,25 @@ public class RoundTests
         }
     }
 
+    // The face-down stock cards lie at one spot: a finger on a card under the top one draws the top.
+    [Fact]
+    public void ATapOnACardUnderTheStockTopDrawsTheTop()
+    {
+        StartRound();
+        CCard top = TopOfStock;
+        CCard under = Cards.AppearCardList.Where(c => c._status == CARD_STATUS.BACK && c != top).OrderBy(c => c._depth).Last();
+        Tap(under);
+        Assert.Same(top, Cards._appear1Card);
+        Assert.Equal((CARD_STATUS.FRONT, CARD_STATUS.BACK), (top._status, under._status));
+    }
+
     [Fact]
     public void DrawModeSwitchesInSettingsAndInGame()
     {
         GameRun.StartInLobby();
-        GameRun.Do("send \"UI Root/ui_popup_mission\" OnClickClose", "wait 1",
+        GameRun.Do("click \"UI Root/ui_popup_mission/Bg/btn_close\"", "wait 1",
             "click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1",
-            "send \"UI Root/ui_popup_config\" OnClickThreeCardGameMode", "send \"UI Root/ui_popup_config\" OnClickClose", "wait 1");
+            "click \"UI Root/ui_popup_config/Bg/GameMode/Right\"", "click \"UI Root/ui_popup_config/Bg/btn_close\"", "wait 1");
         Assert.Equal(GameMode.Three, AppManager.Instance.UserOption.game_mode);
 
         // The next deal comes from a three-card deck and a tap on the stock turns three cards.
@@ -152,9 +164,9 @@ public class RoundTests
         Assert.Equal(3, Cards.MoveInfoStack.Count);
 
         // In game: the OkCancel "gamemodechange" switches back and deals again.
-        GameRun.Do("send \"UI Root/BotUI\" SetGameModeInfo", "wait 1");
+        GameRun.Do("click \"UI Root/BotUI/ItemIcons/GameMode\"", "wait 1");
         Assert.Contains("Switch to 1-card draw?", GameRun.Do("tree \"UI Root/ui_popup_common\""));
-        GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", "wait 3");
+        GameRun.Do("click \"UI Root/ui_popup_common/btn_ok\"", "wait 3");
         Assert.Equal(GameMode.One, AppManager.Instance.UserOption.game_mode);
         Assert.Equal(GAME_STATUS.GAMEPLAY, GameRun.Stage);
         Assert.Empty(Cards.MoveInfoStack);
