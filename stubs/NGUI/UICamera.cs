@@ -125,24 +125,51 @@ public class UICamera : MonoBehaviour
 			return null;
 		}
 		GameObject best = go;
-		int bestDepth = RaycastDepth(go);
 		Transform t = go.transform;
 		foreach (Collider2D col in FindObjectsOfType<Collider2D>())
 		{
 			GameObject other = col.gameObject;
 			bool there = other.transform.parent == t.parent && (other.transform.position - t.position).sqrMagnitude < 1e-6f;
-			if (other == go || !TakesTouches(other) || !(there || FullScreen(other)))
-			{
-				continue;
-			}
-			int depth = RaycastDepth(other);
-			if (depth > bestDepth)
+			if (other != go && TakesTouches(other) && (there || FullScreen(other)) && Above(other, best))
 			{
 				best = other;
-				bestDepth = depth;
 			}
 		}
 		return best;
+	}
+
+	// Whether a is drawn above b: by the depths of their panels, outermost first (a panel inside
+	// another is drawn above it), then within one panel by the top depth of their own widgets.
+	private static bool Above(GameObject a, GameObject b)
+	{
+		List<int> pa = PanelDepths(a);
+		List<int> pb = PanelDepths(b);
+		for (int i = 0; i < pa.Count && i < pb.Count; i++)
+		{
+			if (pa[i] != pb[i])
+			{
+				return pa[i] > pb[i];
+			}
+		}
+		if (pa.Count != pb.Count)
+		{
+			return pa.Count > pb.Count;
+		}
+		return WidgetDepth(a) > WidgetDepth(b);
+	}
+
+	private static List<int> PanelDepths(GameObject go)
+	{
+		List<int> depths = new List<int>();
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			UIPanel panel = t.gameObject.FindComponent(typeof(UIPanel)) as UIPanel;
+			if (panel != null)
+			{
+				depths.Insert(0, panel.depth);
+			}
+		}
+		return depths;
 	}
 
 	private static bool TakesTouches(GameObject go)
@@ -157,11 +184,10 @@ public class UICamera : MonoBehaviour
 		return w != null && w.width >= Screen.width && w.height >= Screen.height;
 	}
 
-	// How high go is drawn: its panel's depth, then the top depth of the drawn widgets that are its
-	// own (on it, or below it and not under another collider).
-	private static int RaycastDepth(GameObject go)
+	// The top depth of the drawn widgets that are go's own (on it, or below it and not under
+	// another collider).
+	private static int WidgetDepth(GameObject go)
 	{
-		UIPanel panel = NGUITools.FindInParents<UIPanel>(go);
 		int depth = 0;
 		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>())
 		{
@@ -175,7 +201,7 @@ public class UICamera : MonoBehaviour
 				depth = w.depth;
 			}
 		}
-		return (panel != null ? panel.depth * 1000 : 0) + depth;
+		return depth;
 	}
 
 	// Stand-in only (not NGUI API): a drag on go by delta: OnPress(true), OnDrag(delta),
