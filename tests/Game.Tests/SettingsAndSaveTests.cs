@@ -5,27 +5,31 @@ using Xunit;
 
 public class SettingsAndSaveTests
 {
-    const string Config = "\"UI Root/ui_popup_config\"";
+    const string Config = "\"UI Root/ui_popup_config/Bg";
     const string Datasync = "\"UI Root/ui_popup_datasync/Bg";
+    const string PopupOk = "click \"UI Root/ui_popup_common/btn_ok\"";
+    // A returning player's lobby opens the daily mission board first; it covers the lobby, and
+    // closing it holds the lobby for half a second.
+    const string CloseMissionBoard = "click \"UI Root/ui_popup_mission/Bg/btn_close\"";
 
     [Fact]
     public void SettingsToggleSaveAndApply()
     {
         GameRun.StartInLobby();
-        GameRun.Do("click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1");
+        GameRun.Do(CloseMissionBoard, "wait 1", "click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1");
         Assert.Equal("ui_popup_config", GameRun.Popup);
         AppManager app = AppManager.Instance;
         var pending = () => UnitySingleton<LocalNotiManager>.Instance.LoadPendingNoti_AOS(true).Count;
 
-        GameRun.Do($"send {Config} OnClickBgm", $"send {Config} OnClickEffect", $"send {Config} OnClickLocalNoti");
+        GameRun.Do($"click {Config}/Bgm\"", $"click {Config}/Effect\"", $"click {Config}/LocalNoti\"");
         Assert.Equal((0f, 0f, 1), (UnitySingleton<SoundManager>.Instance.UserVolumeBGM, UnitySingleton<SoundManager>.Instance.UserVolumeETF, pending()));
-        GameRun.Do($"send {Config} OnClickLocalNoti");
+        GameRun.Do($"click {Config}/LocalNoti\"");
         Assert.Equal(0, pending());
 
-        GameRun.Do($"send {Config} OnClickCardPosRight", $"send {Config} OnClickThreeCardGameMode", $"send {Config} OnClickLeftLanguage", $"send {Config} OnClickRightLanguage", $"send {Config} OnClickRightLanguage");
+        GameRun.Do($"click {Config}/CardPos/Right\"", $"click {Config}/GameMode/Right\"", $"click {Config}/Language/Left\"", $"click {Config}/Language/Right\"", $"click {Config}/Language/Right\"");
         Assert.Equal(-300f, GameObject.Find("UI Root/CardParent/CardManager/u1").transform.localPosition.x);
-        Assert.Contains("Label \"한국어\"", GameRun.Do($"tree {Config}"));
-        GameRun.Do($"send {Config} OnClickClose", "wait 1", "quit");
+        Assert.Contains("Label \"한국어\"", GameRun.Do($"tree {Config}\""));
+        GameRun.Do($"click {Config}/btn_close\"", "wait 1", "quit");
 
         GameRun.Start(GameRun.Data);
         GameRun.Do("wait 10");
@@ -33,7 +37,7 @@ public class SettingsAndSaveTests
         Assert.Equal((false, false, false, CardPos.Right, GameMode.Three, AppLanguage.KOR), (option.bgm, option.effect, option.isLocalNotiOn, option.card_pos, option.game_mode, option.language));
         Assert.Equal(0f, UnitySingleton<SoundManager>.Instance.UserVolumeBGM);
 
-        GameRun.Do("click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1", $"send {Config} OnClickSave", "wait 1");
+        GameRun.Do("click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1", $"click {Config}/btn_save\"", "wait 1");
         Assert.Equal("ui_popup_platform", GameRun.Popup);
     }
 
@@ -43,7 +47,7 @@ public class SettingsAndSaveTests
         var server = new FtpClient(FtpHost, "ftp_user", "<FTP_PASSWORD>");
         server.Delete("local-player_userinfo.dat");
         GameRun.StartInLobby(app => { app.UserItem.coin = 30; app.UserItem.star = 9; });
-        GameRun.Do("click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1", $"send {Config} OnClickSave", "wait 1",
+        GameRun.Do(CloseMissionBoard, "wait 1", "click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1", $"click {Config}/btn_save\"", "wait 1",
             "click \"UI Root/ui_popup_platform/UIGrid/FaceBook\"");
         WaitForFtp();
         Assert.Contains("Stage \"No saved data on the server.\"", GameRun.Do($"tree {Datasync}/Server\""));
@@ -51,20 +55,20 @@ public class SettingsAndSaveTests
         GameRun.Do("wait 10");
         Assert.Equal((PLATFORM_KIND.FACEBOOK, "local-player"), (AppManager.Instance.UserSystem.syncPlatform, AppManager.Instance.UserSystem.syncID));
 
-        GameRun.Do("click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1", $"send {Config} OnClickSave");
+        GameRun.Do("click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1", $"click {Config}/btn_save\"");
         WaitForFtp();
-        GameRun.Do($"click {Datasync}/btn_save\"", "send \"UI Root/ui_popup_common\" OnPopupOk");
+        GameRun.Do($"click {Datasync}/btn_save\"", PopupOk);
         WaitForFtp();
         Assert.Contains("\"Your data is already in sync.\"", GameRun.Do("tree \"UI Root/ui_popup_common\""));
         Assert.Equal(30, JsonHelper.DeserializeObject<UserInfoData>(System.Text.Encoding.UTF8.GetString(
             CryptUtil.AesDecrypt(server.DownloadBytes("local-player_userinfo.dat"), "<AES_KEY>", 256))).item.coin);
-        GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", $"click {Datasync}/btn_close\"", "wait 1");
+        GameRun.Do(PopupOk, $"click {Datasync}/btn_close\"", "wait 1");
 
         AppManager.Instance.SetCoinAdd(-25);
         AppManager.Instance.SetStarAdd(-7);
-        GameRun.Do($"send {Config} OnClickSave");
+        GameRun.Do($"click {Config}/btn_save\"");
         WaitForFtp();
-        GameRun.Do($"click {Datasync}/btn_load\"", "send \"UI Root/ui_popup_common\" OnPopupOk", "send \"UI Root/ui_popup_common\" OnPopupOk", $"click {Datasync}/btn_close\"", "wait 1");
+        GameRun.Do($"click {Datasync}/btn_load\"", PopupOk, PopupOk, $"click {Datasync}/btn_close\"", "wait 1");
         string top = GameRun.Do("tree \"UI Root/TopPanel\"");
         Assert.Contains("Coin\n    Label \"30\"", top);
         Assert.Contains("Label \"9\"", top);
@@ -75,18 +79,19 @@ public class SettingsAndSaveTests
     public void CloudSaveWithServerDownFailsConnection()
     {
         GameRun.StartInLobby();
+        GameRun.Do(CloseMissionBoard, "wait 1");
         AppManager.Instance.UserSystem.syncPlatform = PLATFORM_KIND.GoogleGames;
         AppManager.Instance.UserSystem.syncID = "g:1";
         string host = FtpHost;
         Environment.SetEnvironmentVariable("FTP_HOST", "ftp://127.0.0.1:1");
         try
         {
-            GameRun.Do("click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1", $"send {Config} OnClickSave");
+            GameRun.Do("click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1", $"click {Config}/btn_save\"");
             WaitForFtp();
         }
         finally { Environment.SetEnvironmentVariable("FTP_HOST", host); }
         Assert.Contains("ui_text \"Connection failed.\"", GameRun.Do("tree \"UI Root/ui_popup_common\""));
-        GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", "wait 1");
+        GameRun.Do(PopupOk, "wait 1");
         Assert.Equal("ui_popup_config", GameRun.Popup);
     }
 
