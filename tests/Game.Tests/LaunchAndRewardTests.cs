@@ -4,7 +4,7 @@ using Xunit;
 public class LaunchAndRewardTests
 {
 	const string Cards = "click \"UI Root/CardParent/CardManager/";
-	const string Bubble = "send \"UI Root/CardParent/TutorialManager\" ClickBubble";
+	const string Bubble = "click \"UI Root/CardParent/TutorialManager/Popup/Bubble\"";
 
 	// The tutorial's eight scripted moves and its bubbles, as a player taps them on Deck/Tutorial/tutorial.
 	static readonly string[] Tutorial =
@@ -90,7 +90,7 @@ public class LaunchAndRewardTests
 
 		string card = GameRun.Do("tree \"UI Root/ui_popup_daily/popup/Bg/1/Front\"");
 		int count = int.Parse(card.Split('"')[1].Replace("x ", "").Replace(",", ""));
-		GameRun.Do("send \"UI Root/ui_popup_daily\" ClickOneCard", "wait 3", "send \"UI Root/ui_popup_daily\" ClickRecv 1", "wait 3");
+		GameRun.Do("click \"UI Root/ui_popup_daily/popup/Bg/1\"", "wait 3", "click \"UI Root/ui_popup_daily/popup/Bg/RecvBtn\"", "wait 3");
 
 		bool jackpot = card.Contains("[dailyjackpot]");
 		Assert.Equal(before[0] + (jackpot || card.Contains("[dailyhint]") ? count : 0), app.UserItem.hint);
@@ -120,7 +120,7 @@ public class LaunchAndRewardTests
 		Assert.Equal("ui_popup_pushmessage", GameRun.Popup);
 		Assert.Contains("Star x5", GameRun.Do("tree \"UI Root/ui_popup_pushmessage\""));
 
-		GameRun.Do("send \"UI Root/ui_popup_pushmessage\" OnClickReward", "wait 2");
+		GameRun.Do("click \"UI Root/ui_popup_pushmessage/Bg/btn_reward\"", "wait 2");
 		Assert.Equal(star + 5, AppManager.Instance.UserItem.star);
 		Assert.Equal(hint + 1, AppManager.Instance.UserItem.hint);
 		Assert.False(FirebaseMessageManager.Instance._recieveItem._canReward);

@@ -11,7 +11,10 @@ public class MissionTests
 {
     const string Popup = "\"UI Root/ui_popup_mission\"";
     const string Mission = "click \"UI Root/BotUI/LobbyIcons/Mission\"";
-    const string FirstRow = "\"UI Root/ui_popup_mission/Bg/ScrollObj/Scroll View/Grid/MissionObj(Clone)\"";
+    const string Close = "click \"UI Root/ui_popup_mission/Bg/btn_close\"";
+    const string GetReward = "click \"UI Root/ui_popup_mission/Bg/DailyMissionObj/RewardBtn\"";
+    const string PushReward = "click \"UI Root/ui_popup_pushmessage/Bg/btn_reward\"";
+    const string FirstRowReward = "click \"UI Root/ui_popup_mission/Bg/ScrollObj/Scroll View/Grid/MissionObj(Clone)/Reward\"";
 
     [Fact]
     public void DailyMissionsRollThreeFromTableAndPayOnceWhenAllDone()
@@ -19,7 +22,7 @@ public class MissionTests
         // The lobby entry rolls today's missions and opens the daily tab once; close it.
         GameRun.StartInLobby();
         Assert.Equal("ui_popup_mission", GameRun.Popup);
-        GameRun.Do($"send {Popup} OnClickClose", "wait 1");
+        GameRun.Do(Close, "wait 1");
         AppManager app = AppManager.Instance;
         UserDailyMissionData d = app.UserDailyMission;
         Assert.Equal(DataManager.Instance.ExportDailyMission.Select(m => m.level[0]), Targets(d));
@@ -36,16 +39,16 @@ public class MissionTests
         for (int i = 0; i < 3; i++)
             d.UpdateDailyMission(9999, 99, 99, 1f, 99, 1);
         d.UpdateDailyMission2(99, 99, 99, 99, 99, 99, 99, 99, 99);
-        GameRun.Do($"send {Popup} OnClickClose", "wait 1", Mission, "wait 1");
+        GameRun.Do(Close, "wait 1", Mission, "wait 1");
         Assert.True(RewardButton().enabled);
 
-        GameRun.Do($"send {Popup} OnClickGetReward", "wait 1", "send \"UI Root/ui_popup_pushmessage\" OnClickReward", "wait 1");
+        GameRun.Do(GetReward, "wait 1", PushReward, "wait 1");
         Assert.Equal((5, 5, 5, 5), (app.UserItem.hint, app.UserItem.undo, app.UserItem.shuffle, app.UserItem.star));
         Assert.False(RewardButton().enabled);
         Assert.False(d.CanRewardDailyMission());
 
         // Claimed: the button now opens the achievements tab, and the claim is saved.
-        GameRun.Do($"send {Popup} OnClickClose", "wait 1", Mission, "wait 1");
+        GameRun.Do(Close, "wait 1", Mission, "wait 1");
         Assert.Contains("ScrollObj", GameRun.Do($"tree {Popup}"));
         Restart();
         Assert.True(AppManager.Instance.UserDailyMission._isGetRewardDailyMission);
@@ -89,7 +92,7 @@ public class MissionTests
     {
         // A won round reports category 1 (games won).
         GameRun.StartInLobby(app => app.UserMission.UpdateCount(1, 1));
-        GameRun.Do($"send {Popup} OnClickClose", "wait 1");
+        GameRun.Do(Close, "wait 1");
         Assert.True(Badge());
 
         string tree = GameRun.Do(Mission, "wait 1", $"tree {Popup}");
@@ -97,7 +100,7 @@ public class MissionTests
         Assert.Equal(DataManager.Instance.CategoryCount, tree.Split('\n').Count(l => l.Contains("MissionObj(Clone)")));
         Assert.Matches("^ *Content \"Win 1 games\"", tree.Split('\n').First(l => l.Contains("Content")));
 
-        GameRun.Do($"send {FirstRow} OnClickRewardBtn", "wait 2");
+        GameRun.Do(FirstRowReward, "wait 2");
         AppManager app = AppManager.Instance;
         Assert.Equal(5, app.UserItem.star);
         Assert.False(Badge());
@@ -112,12 +115,29 @@ public class MissionTests
     }
 
     [Fact]
+    public void TapsOnUnfinishedRewardsAndUnderTheBoardDoNothing()
+    {
+        // Nothing done yet: the lobby opens the daily mission board over the table.
+        GameRun.StartInLobby();
+        Assert.Equal("ui_popup_mission", GameRun.Popup);
+        GameRun.Do("click \"UI Root/IngameUI/TouchToStart\"", "wait 3");
+        Assert.Equal(GAME_STATUS.LOBBY, GameRun.Stage);
+
+        GameRun.Do(GetReward, "wait 1");
+        Assert.Equal(1, UIPopupBase.PopupCount);
+
+        GameRun.Do("click \"UI Root/ui_popup_mission/Bg/AchieveBtnObj/Achievements\"", "wait 1", FirstRowReward, "wait 2");
+        Assert.Equal(0, AppManager.Instance.UserItem.star);
+        Assert.Equal("ui_popup_mission", GameRun.Popup);
+    }
+
+    [Fact]
     public void ReviewAfterRestaurantClearThenCardShopOnAffordableDeck()
     {
         ClearFirstRestaurant();
-        GameRun.Do($"send {Popup} OnClickClose", "wait 2");
+        GameRun.Do(Close, "wait 2");
         Assert.Equal("ui_popup_review", GameRun.Popup);
-        GameRun.Do("send \"UI Root/ui_popup_review\" OnClickOK", "wait 2");
+        GameRun.Do("click \"UI Root/ui_popup_review/Bg/btn_ok\"", "wait 2");
         Assert.Equal(AppManager.Instance.MarketUrl, Headless.LastOpenedURL);
         Assert.True(AppManager.Instance.UserPlay.isReviewComplete);
 
@@ -136,12 +156,12 @@ public class MissionTests
     }
 
     [Theory]
-    [InlineData("OnClickLater", false)]
-    [InlineData("OnClickNope", true)]
-    public void ReviewAsksAgainNextDayOnlyAfterLater(string choice, bool done)
+    [InlineData("btn_later", false)]
+    [InlineData("btn_nope", true)]
+    public void ReviewAsksAgainNextDayOnlyAfterLater(string button, bool done)
     {
         ClearFirstRestaurant();
-        GameRun.Do($"send {Popup} OnClickClose", "wait 2", $"send \"UI Root/ui_popup_review\" {choice}", "wait 2");
+        GameRun.Do(Close, "wait 2", $"click \"UI Root/ui_popup_review/Bg/{button}\"", "wait 2");
         Assert.Equal(done, AppManager.Instance.UserPlay.isReviewComplete);
         Assert.Null(Headless.LastOpenedURL);
         LobbyAgain();
@@ -161,14 +181,15 @@ public class MissionTests
         for (int i = 0; i < 3; i++)
             GameRun.Do("click \"UI Root/ui_popup_cookmenuinfo/btn_ok\"", "wait 3", "click \"UI Root/ui_popup_cookmenuinfo/btn_cancel\"", "wait 3",
                 "click \"UI Root/MenuPurchase/Menu/BtnObj/Btn\"", "wait 5");
-        GameRun.Do("click \"UI Root/MenuPurchase/restaurant/BtnObj/Btn\"", "wait 3", "send \"UI Root/ui_popup_pushmessage\" OnClickReward", "wait 5",
+        GameRun.Do("click \"UI Root/MenuPurchase/restaurant/BtnObj/Btn\"", "wait 3", PushReward, "wait 5",
             "click \"UI Root/MenuPurchase/restaurant/BtnObj/Btn\"", "wait 5");
         Assert.Equal("ui_popup_mission", GameRun.Popup);
     }
 
     // A round started and left at once: the lobby is entered again.
     static void LobbyAgain() =>
-        GameRun.Do("click \"UI Root/IngameUI/TouchToStart\"", "wait 4", "send \"UI Root/BotUI\" OnClickExit", "wait 4");
+        GameRun.Do("click \"UI Root/IngameUI/TouchToStart\"", "wait 4", "click \"UI Root/BotUI/ItemIcons/NewGame\"", "wait 1",
+            "click \"UI Root/IngameUI/NewGamePanel/NewGame/Exit\"", "wait 4");
 
     static void Restart()
     {

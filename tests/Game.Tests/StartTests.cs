@@ -26,7 +26,7 @@ public class PopupStackTests
     public void BackKeyClosesTheTopPopupFirst()
     {
         GameRun.StartInLobby(app => app.UserDailyMission.InitDailyMission()); // today's missions rolled: no mission popup
-        GameRun.Do("click \"UI Root/BotUI/LobbyIcons/ItemShop\"", "wait 1", "send \"UI Root/ui_popup_shop\" OnClickHint5", "wait 1");
+        GameRun.Do("click \"UI Root/BotUI/LobbyIcons/ItemShop\"", "wait 1", "click \"UI Root/ui_popup_shop/Bg/ItemShop/ItemScrollObj/ScrollView/Grid/Hint/Button1\"", "wait 1");
         Assert.Equal(2, UIPopupBase.PopupCount);
         Assert.Equal("ui_popup_common", GameRun.Popup);
 

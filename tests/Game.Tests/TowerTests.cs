@@ -8,6 +8,9 @@ public class TowerTests
 {
     const string Tower = "UI Root/ui_cookingtower";
     const string Store1 = Tower + "/ui_content/ui_grid_view/ui_cookstore_1(Clone)";
+    // A returning player's lobby opens the daily mission board first; it blocks the lobby until closed.
+    const string CloseMission = "click \"UI Root/ui_popup_mission/Bg/btn_close\"";
+    const string PushReward = "click \"UI Root/ui_popup_pushmessage/Bg/btn_reward\"";
 
     static void Clear(AppManager app, params int[] mids)
     {
@@ -34,8 +37,8 @@ public class TowerTests
         });
         Assert.False(SocialManager.Instance.IsLogin);
 
-        string shown = GameRun.Do("click \"UI Root/BotUI/LobbyIcons/Record\"", "frames 1",
-            "send \"UI Root/ui_popup_record\" OnClickTwitter", "frames 2");
+        string shown = GameRun.Do(CloseMission, "wait 1", "click \"UI Root/BotUI/LobbyIcons/Record\"", "frames 1",
+            "click \"UI Root/ui_popup_record/Bg/Twitter\"", "frames 2");
         Assert.Equal("ui_popup_record", GameRun.Popup); // share waits for the graph animation
         shown += GameRun.Do("wait 2", "tree \"UI Root/ui_popup_record/Bg\"");
         Assert.Contains("Rate\n      Value \"37.5%\"", shown);
@@ -58,7 +61,7 @@ public class TowerTests
         Assert.True(SocialManager.Instance.IsLogin);
 
         Assert.Contains("ui_text \"Please install Twitter.\"",
-            GameRun.Do("send \"UI Root/ui_popup_record\" OnClickTwitter", "wait 1", "tree \"UI Root/ui_popup_common\""));
+            GameRun.Do("click \"UI Root/ui_popup_record/Bg/Twitter\"", "wait 1", "tree \"UI Root/ui_popup_common\""));
     }
 
     [Fact]
@@ -76,7 +79,7 @@ public class TowerTests
         output += GameRun.Do("click \"UI Root/ui_popup_cookmenuinfo/btn_cancel\"", "wait 3",
             "click \"UI Root/MenuPurchase/Menu/BtnObj/Btn\"", "wait 6",
             "click \"UI Root/MenuPurchase/restaurant/BtnObj/Btn\"", "wait 2",
-            "send \"UI Root/ui_popup_pushmessage\" OnClickReward", "wait 4");
+            PushReward, "wait 4");
         Assert.Equal((4, 3, 2, 10), (app.UserItem.hint, app.UserItem.undo, app.UserItem.shuffle, app.UserItem.star));
         Assert.Contains("Title \"Burger Diner is open!\"", GameRun.Do("tree \"UI Root/MenuPurchase\""));
 
@@ -105,7 +108,7 @@ public class TowerTests
         GameRun.Do("wait 3", "click \"UI Root/ui_popup_cookmenuinfo/btn_ok\"", "wait 3", "click \"UI Root/ui_popup_cookmenuinfo/btn_cancel\"", "wait 3",
             "click \"UI Root/MenuPurchase/Menu/BtnObj/Btn\"", "wait 6",
             "click \"UI Root/MenuPurchase/restaurant/BtnObj/Btn\"", "wait 2",
-            "send \"UI Root/ui_popup_pushmessage\" OnClickReward", "wait 4");
+            PushReward, "wait 4");
         Assert.Equal(0, AppManager.Instance.UserItem.coin);
         Assert.Contains("Title \"All restaurants cleared\"", GameRun.Do("tree \"UI Root/MenuPurchase\""));
     }
@@ -114,7 +117,7 @@ public class TowerTests
     public void StoreTimerShowsTimeLeftThenGrantsStars()
     {
         GameRun.StartInLobby(app => { Clear(app, 1, 2, 3); app.UserCook.SetClearStoreTime(1, app.NowUTC.AddMinutes(-30).Ticks); });
-        GameRun.Do("click \"" + Store1 + "/ui_store_time\"", "frames 2");
+        GameRun.Do(CloseMission, "wait 1", "click \"" + Store1 + "/ui_store_time\"", "frames 2");
         Assert.Matches(@"^00:29:\d\d$", Label(Store1 + "/ui_store_time/ui_time_set/ui_time_diff"));
         Assert.Equal(0, AppManager.Instance.UserItem.star);
 
@@ -137,6 +140,7 @@ public class TowerTests
     public void BrowsingMovesAndZoomsTheViewAndShowsMenuAndGuestTalk()
     {
         GameRun.StartInLobby(app => Clear(app, 1, 2, 3));
+        GameRun.Do(CloseMission, "wait 1");
         UICookingTower tower = UICookingTower.Instance;
         Transform camera = GameObject.Find(Tower + "/ui_content/Camera_View").transform;
 
@@ -182,6 +186,7 @@ public class TowerTests
     public void ScreenshotShowsTowerAndShareNeedsApp()
     {
         GameRun.StartInLobby();
+        GameRun.Do(CloseMission, "wait 1");
         string before = GameRun.Popup;
         GameRun.Do("click \"UI Root/TopPanel/ScreenShot\"", "wait 1");
         Assert.Equal("ui_popup_towerscreen", GameRun.Popup);
@@ -189,7 +194,7 @@ public class TowerTests
         Assert.Equal((720, 1280), (shot.width, shot.height));
 
         Assert.Contains("ui_text \"Please install Facebook.\"", GameRun.Do("click \"UI Root/ui_popup_towerscreen/ui_group/btn_facebook\"", "wait 1", "tree \"UI Root/ui_popup_common\""));
-        GameRun.Do("send \"UI Root/ui_popup_common\" OnPopupOk", "wait 1", "click \"UI Root/ui_popup_towerscreen/ui_group/btn_close\"", "wait 1");
+        GameRun.Do("click \"UI Root/ui_popup_common/btn_ok\"", "wait 1", "click \"UI Root/ui_popup_towerscreen/ui_group/btn_close\"", "wait 1");
         Assert.Equal(before, GameRun.Popup);
         Assert.Equal(GAME_STATUS.LOBBY, GameRun.Stage);
     }
