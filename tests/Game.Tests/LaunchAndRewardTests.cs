@@ -80,6 +80,22 @@ public class LaunchAndRewardTests
 		Assert.Equal(complete ? 3 : 0, AppManager.Instance.UserItem.star);
 	}
 
+	// A round left early (New game, Exit) keeps what its result screen credits: the coins, no bonus.
+	[Fact]
+	public void EarlyEndPendingResultCreditsTheScreensCoins()
+	{
+		GameRun.StartInLobby();
+		GameRun.Do("click \"UI Root/ui_popup_mission/Bg/btn_close\"", "wait 1", "click \"UI Root/IngameUI/TouchToStart\"", "wait 6");
+		UnityEngine.Object.FindObjectOfType<StageManager>().SetGameCoin(40);
+		GameRun.Do("click \"UI Root/BotUI/ItemIcons/NewGame\"", "frames 2", "click \"UI Root/IngameUI/NewGamePanel/NewGame/Exit\"", "wait 5");
+		Assert.Contains("Coin \"40\"", GameRun.Do("tree \"UI Root/Result\""));
+
+		GameRun.Do("quit");
+		GameRun.Start(GameRun.Data);
+		GameRun.Do("wait 12");
+		Assert.Equal(40, AppManager.Instance.UserItem.coin);
+	}
+
 	[Fact]
 	public void DailyRewardGrantsThePickedCardAndWaitsForTomorrow()
 	{

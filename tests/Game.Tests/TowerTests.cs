@@ -28,9 +28,9 @@ public class TowerTests
             for (int i = 0; i < 8; i++) app.SetTotalGameCount();
             app.UserPlay.playCountGraph[2].count = 5;
             app.SetGameRecord(40, false);
-            app.SetGameRecord(90);
-            app.SetGameRecord(150);
-            app.SetGameRecord(3700);
+            app.SetGameRecord(90, true);
+            app.SetGameRecord(150, true);
+            app.SetGameRecord(3700, true);
             app.SetBestCoinCount(250);
             app.SetWinningStreak(2);
             GameRun.Do("net off"); // the lobby's sign-in fails
@@ -62,6 +62,17 @@ public class TowerTests
 
         Assert.Contains("ui_text \"Please install Twitter.\"",
             GameRun.Do("click \"UI Root/ui_popup_record/Bg/Twitter\"", "wait 1", "tree \"UI Root/ui_popup_common\""));
+    }
+
+    // A round left through the New-game menu is a game played, not a win.
+    [Fact]
+    public void AnAbandonedRoundLeavesTheWinCountAlone()
+    {
+        GameRun.StartInLobby();
+        GameRun.Do(CloseMission, "wait 1", "click \"UI Root/IngameUI/TouchToStart\"", "wait 6",
+            "click \"UI Root/BotUI/ItemIcons/NewGame\"", "frames 2", "click \"UI Root/IngameUI/NewGamePanel/NewGame/Retry\"", "wait 6");
+        Assert.Equal(GAME_STATUS.GAMEPLAY, GameRun.Stage);
+        Assert.Equal((0, 0L), (AppManager.Instance.UserPlay.winGameCount, AppManager.Instance.UserPlay.bestWinTime));
     }
 
     [Fact]
