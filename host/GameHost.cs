@@ -67,7 +67,13 @@ public static class GameHost
 			Console.WriteLine("tap landed on " + PathOf(hit.transform));
 	}
 
-	static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	// The path Find reads back: "name#N" where active siblings share the name.
+	static string PathOf(Transform t)
+	{
+		var same = (t.parent == null ? Roots() : Children(t.parent)).Where(c => c.name == t.name).ToList();
+		string step = same.Count > 1 ? t.name + "#" + (same.IndexOf(t) + 1) : t.name;
+		return t.parent == null ? step : PathOf(t.parent) + "/" + step;
+	}
 
 	static T Parse<T>(string text) => (T)Parse(text, typeof(T));
 
