@@ -46,7 +46,7 @@ public class SettingsAndSaveTests
     {
         var server = new FtpClient(FtpHost, "ftp_user", "<FTP_PASSWORD>");
         server.Delete("local-player_userinfo.dat");
-        GameRun.StartInLobby(app => { app.UserItem.coin = 30; app.UserItem.star = 9; });
+        GameRun.StartInLobby(app => { app.UserItem.coin = 30; app.UserItem.star = 9; app.SetCardPos(CardPos.Right); });
         GameRun.Do(CloseMissionBoard, "wait 1", "click \"UI Root/BotUI/LobbyIcons/Setting\"", "wait 1", $"click {Config}/btn_save\"", "wait 1",
             "click \"UI Root/ui_popup_platform/UIGrid/FaceBook\"");
         WaitForFtp();
@@ -66,13 +66,14 @@ public class SettingsAndSaveTests
 
         AppManager.Instance.SetCoinAdd(-25);
         AppManager.Instance.SetStarAdd(-7);
-        GameRun.Do($"click {Config}/btn_save\"");
+        GameRun.Do($"click {Config}/CardPos/Left\"", $"click {Config}/btn_save\"");
         WaitForFtp();
         GameRun.Do($"click {Datasync}/btn_load\"", PopupOk, PopupOk, $"click {Datasync}/btn_close\"", "wait 1");
         string top = GameRun.Do("tree \"UI Root/TopPanel\"");
         Assert.Contains("Coin\n    Label \"30\"", top);
         Assert.Contains("Label \"9\"", top);
         Assert.Equal(30, AppManager.Instance.UserItem.coin);
+        Assert.Equal(300f, GameObject.Find("UI Root/CardParent/CardManager/BackCard").transform.localPosition.x); // the loaded right-hand layout, at once
     }
 
     [Fact]
