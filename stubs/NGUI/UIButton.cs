@@ -32,7 +32,11 @@ public class UIButton : MonoBehaviour
 		{
 			go.AddComponent<BoxCollider2D>();
 		}
-		UIButton button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
+		UIButton button = go.GetComponent<UIButton>();
+		if (button == null)
+		{
+			button = go.AddComponent<UIButton>();
+		}
 		button._target = target;
 		button._method = method;
 		button._argument = argument;
