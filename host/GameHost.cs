@@ -68,7 +68,7 @@ public static class GameHost
 	}
 
 	// The path Find reads back: "name#N" where active siblings share the name.
-	static string PathOf(Transform t)
+	public static string PathOf(Transform t)
 	{
 		var same = (t.parent == null ? Roots() : Children(t.parent)).Where(c => c.name == t.name).ToList();
 		string step = same.Count > 1 ? t.name + "#" + (same.IndexOf(t) + 1) : t.name;

@@ -48,7 +48,7 @@ public class UIButton : MonoBehaviour
 	}
 
 	// The method of target's type (or a base type) with that name, taking the argument if one is given.
-	private static MethodInfo Find(MonoBehaviour target, string method, string argument)
+	internal static MethodInfo Find(MonoBehaviour target, string method, string argument)
 	{
 		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 		foreach (MethodInfo m in target.GetType().GetMethods(flags))

@@ -168,10 +168,11 @@ namespace UnityEngine
 				{
 					GameObject button = root._transform.Find(line.Substring(0, arrow).Trim())._go;
 					string[] call = line.Substring(arrow + 2).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-					MonoBehaviour target = root._components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(m => m.Name == call[0]));
+					string argument = call.Length > 1 ? call[1] : null;
+					MonoBehaviour target = root._components.OfType<MonoBehaviour>().FirstOrDefault(c => UIButton.Find(c, call[0], argument) != null);
 					if (target is null)
 						throw new FormatException("Prefab " + name + ": no script of the root has " + call[0]);
-					UIButton.Bind(button, target, call[0], call.Length > 1 ? call[1] : null);
+					UIButton.Bind(button, target, call[0], argument);
 				}
 				else if (eq >= 0)
 				{

@@ -43,15 +43,7 @@ public static class GameRun
     /// <summary>The host command that clicks this object: "name#N" is the N-th active child of that name.</summary>
     public static string Click(Transform t)
     {
-        string path = "";
-        for (; t != null; t = t.parent)
-        {
-            int nth = 1;
-            for (int i = 0; t.parent != null && t.parent.GetChild(i) != t; i++)
-                if (t.parent.GetChild(i).name == t.name && t.parent.GetChild(i).gameObject.activeSelf) nth++;
-            path = "/" + t.name + (nth > 1 ? "#" + nth : "") + path;
-        }
-        return "click \"" + path.Substring(1) + "\"";
+        return "click \"" + GameHost.PathOf(t) + "\"";
     }
 
     public static GAME_STATUS Stage
