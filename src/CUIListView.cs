@@ -23,7 +23,7 @@ public class CUIListView
     public void Init()
     {
         m_ScrollView = m_scItemList.GetComponent<UIScrollView>();
-        m_Grid = m_scItemList.GetComponentInChildren<UIGrid>();
+        m_Grid = m_scItemList.GetComponentInChildren<UIGrid>(true);
         Refresh();
     }
 

@@ -787,6 +787,7 @@ public class UIPopupDailyReward : UIPopupBase
         UnitySingleton<BotUI>.Instance.SetHint();
         UnitySingleton<BotUI>.Instance.SetUndo();
         UnitySingleton<BotUI>.Instance.SetShuffle();
+        UnitySingleton<AppManager>.Instance.UserInfoSave();
 
         for (int i = 0; i < _cardAni.Length; i++)
         {

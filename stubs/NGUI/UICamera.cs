@@ -116,8 +116,9 @@ public class UICamera : MonoBehaviour
 	}
 
 	// What a finger on go's spot touches: only an active object with an enabled collider; among the
-	// colliders there (go, its siblings at the same position, such as a pile of cards, and full-screen
-	// ones, such as a popup's background) the one drawn on top, go on a tie.
+	// colliders there (go, the ones at the same position beside go or beside an object that holds it,
+	// such as a pile of cards or the stock's cards over its Back, and full-screen ones, such as a
+	// popup's background) the one drawn on top, go on a tie.
 	private static GameObject Raycast(GameObject go)
 	{
 		if (!TakesTouches(go))
@@ -129,13 +130,25 @@ public class UICamera : MonoBehaviour
 		foreach (Collider2D col in FindObjectsOfType<Collider2D>())
 		{
 			GameObject other = col.gameObject;
-			bool there = other.transform.parent == t.parent && (other.transform.position - t.position).sqrMagnitude < 1e-6f;
+			bool there = Holds(other.transform.parent, t.parent) && (other.transform.position - t.position).sqrMagnitude < 1e-6f;
 			if (other != go && TakesTouches(other) && (there || FullScreen(other)) && Above(other, best))
 			{
 				best = other;
 			}
 		}
 		return best;
+	}
+
+	private static bool Holds(Transform container, Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			if (t == container)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	// Whether a is drawn above b: by the depths of their panels, outermost first (a panel inside

@@ -16,6 +16,8 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() { return _go.GetComponentInChildren<T>(); }
 
+		public T GetComponentInChildren<T>(bool includeInactive) { return _go.GetComponentInChildren<T>(includeInactive); }
+
 		public T[] GetComponentsInChildren<T>() { return _go.GetComponentsInChildren<T>(false); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _go.GetComponentsInChildren<T>(includeInactive); }

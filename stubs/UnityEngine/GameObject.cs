@@ -116,9 +116,14 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>()
 		{
-			if (!activeInHierarchy)
+			return GetComponentInChildren<T>(false);
+		}
+
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy)
 				return default(T);
-			foreach (GameObject go in Engine.Walk(this, false))
+			foreach (GameObject go in Engine.Walk(this, includeInactive))
 			{
 				Component c = go.FindComponent(typeof(T));
 				if (!(c is null))

@@ -4,6 +4,7 @@
 // a .png/.jpg a blank Texture2D named after the file; nothing there gives null.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -133,7 +134,8 @@ namespace UnityEngine
 	//   line 1               root component type names
 	//   child/path: Types    a child with components ("!inactive" makes it inactive)
 	//   [child/]Type.field = path  a serialized field of a component of the root (or of that child) set to
-	//                        the object at path (GameObject or component)
+	//                        the object at path (GameObject or component); a field that holds no object
+	//                        reference gets the value read for its type (Type.field = 5, = HEARTHINT)
 	//   child/path -> Method [argument]  a button the editor bound: the child gets a collider and a
 	//                        UIButton calling Method of the root's script that has it
 	//   "!fullscreen" in a child's types sizes its widget to the screen (a popup's background)
@@ -188,8 +190,16 @@ namespace UnityEngine
 					FieldInfo field = FindField(type, fieldName);
 					if (field == null)
 						throw new FormatException("Prefab " + name + ": " + type.Name + " has no field " + fieldName);
-					GameObject target = root._transform.Find(line.Substring(eq + 1).Trim())._go;
-					object value = field.FieldType == typeof(GameObject) ? (object)target : target.GetComponent(field.FieldType);
+					string right = line.Substring(eq + 1).Trim();
+					object value;
+					if (field.FieldType.IsEnum)
+						value = Enum.Parse(field.FieldType, right);
+					else if (!typeof(Object).IsAssignableFrom(field.FieldType))
+						value = Convert.ChangeType(right, field.FieldType, CultureInfo.InvariantCulture);
+					else if (field.FieldType == typeof(GameObject))
+						value = root._transform.Find(right)._go;
+					else
+						value = root._transform.Find(right)._go.GetComponent(field.FieldType);
 					field.SetValue(owner, value);
 				}
 				else if (colon >= 0)

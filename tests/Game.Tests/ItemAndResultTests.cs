@@ -62,6 +62,8 @@ public class ItemAndResultTests
         Assert.Contains("Label \"1\"", output);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<CObject>(), c => c.name.Contains("HEARTHINT"));
         Assert.Equal(1, Mission(9));
+        GameRun.Do(GameRun.Click(UnityEngine.Object.FindObjectsOfType<CCard>().First(c => c._cardNum == 13).transform), "wait 3"); // a move ends the hint
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<CHintCard>());
         GameRun.Do("quit");
         GameRun.Start(GameRun.Data);
         Assert.Equal(1, AppManager.Instance.UserItem.hint);
@@ -105,9 +107,12 @@ public class ItemAndResultTests
     public void UndoTakesBackTheStockPassAndItsCoins()
     {
         CardManager cards = StartRound(2);
+        const string Back = "click \"UI Root/CardParent/CardManager/BackCard/Back\"";
+        for (int n = 0; n < 30 && cards.AppearCardList.Any(c => c._status == CARD_STATUS.BACK); n++)
+            GameRun.Do(Back, "wait 1"); // the stock's top card takes the tap
         UnityEngine.Object.FindObjectOfType<StageManager>().SetGameCoin(50);
-        // A stock pass (AppearCard, the stock's base) with no waste card played costs 3 coins.
-        GameRun.Do("click \"UI Root/CardParent/CardManager/BackCard/Back\"", "wait 1");
+        // A stock pass (AppearCard, the empty stock's base) with no waste card played costs 3 coins.
+        GameRun.Do(Back, "wait 1");
         Assert.Equal(47, UnityEngine.Object.FindObjectOfType<StageManager>()._coin);
 
         GameRun.Do("click \"UI Root/BotUI/ItemIcons/Undo\"", "wait 2");

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 public class LaunchAndRewardTests
@@ -21,6 +22,9 @@ public class LaunchAndRewardTests
 
 	static string BubbleText() => GameRun.Do("tree \"UI Root/CardParent/TutorialManager/Popup/Bubble/Label\"");
 
+	// Where each card lies (the tutorial's looping hint ghost comes and goes meanwhile).
+	static string Board() => string.Join("\n", UnityEngine.Object.FindObjectsOfType<CCard>().Select(c => GameHost.PathOf(c.transform)));
+
 	[Fact]
 	public void FirstLaunchPlaysTheTutorialOnceAndOnlyTheExpectedCardMoves()
 	{
@@ -30,9 +34,9 @@ public class LaunchAndRewardTests
 		Assert.Contains("Queen of Hearts", BubbleText());
 
 		GameRun.Do(Tutorial[0], Tutorial[1]);
-		string board = GameRun.Do("tree \"UI Root/CardParent/CardManager\""), step = BubbleText();
+		string board = Board(), step = BubbleText();
 		GameRun.Do(Cards + "CARD(Clone)/CARD(Clone)\"", "wait 3"); // K♠ could go to the empty column, but this step wants J♣
-		Assert.Equal(board, GameRun.Do("tree \"UI Root/CardParent/CardManager\""));
+		Assert.Equal(board, Board());
 		Assert.Equal(step, BubbleText());
 
 		string output = GameRun.Do(Tutorial[2..]);
@@ -99,7 +103,12 @@ public class LaunchAndRewardTests
 	[Fact]
 	public void DailyRewardGrantsThePickedCardAndWaitsForTomorrow()
 	{
-		GameRun.StartInLobby(app => app.SetDailyRewardTime(0));
+		GameRun.StartInLobby(); // today's mission board is dealt, so nothing else saves after the reward
+		AppManager.Instance.SetDailyRewardTime(0);
+		AppManager.Instance.UserInfoSave();
+		GameRun.Do("quit");
+		GameRun.Start(GameRun.Data);
+		GameRun.Do("wait 10");
 		Assert.Equal("ui_popup_daily", GameRun.Popup);
 		AppManager app = AppManager.Instance;
 		int[] before = { app.UserItem.hint, app.UserItem.undo, app.UserItem.shuffle, app.UserItem.coin };
@@ -115,12 +124,15 @@ public class LaunchAndRewardTests
 		Assert.Equal(before[3] + (card.Contains("[dailycoin]") ? app.GetDailyRewardCoin() : 0), app.UserItem.coin);
 		Assert.Equal(app.Now.Date.AddDays(1).Ticks, app.UserPlay.dailyRewardTime);
 		Assert.NotEqual("ui_popup_daily", GameRun.Popup);
+		int[] granted = { app.UserItem.hint, app.UserItem.undo, app.UserItem.shuffle, app.UserItem.coin };
 
 		GameRun.Do("quit");
 		GameRun.Start(GameRun.Data);
 		GameRun.Do("wait 12");
 		Assert.NotEqual("ui_popup_daily", GameRun.Popup); // a coin card may open the menu purchase instead
 		Assert.Equal(AppManager.Instance.Now.Date.AddDays(1).Ticks, AppManager.Instance.UserPlay.dailyRewardTime);
+		app = AppManager.Instance;
+		Assert.Equal(granted, new[] { app.UserItem.hint, app.UserItem.undo, app.UserItem.shuffle, app.UserItem.coin });
 	}
 
 	[Fact]

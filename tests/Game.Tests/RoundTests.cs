@@ -132,9 +132,10 @@ public class RoundTests
         }
     }
 
-    // The face-down stock cards lie at one spot: a finger on a card under the top one draws the top.
+    // The face-down stock cards lie at one spot over the stock's Back: a finger on a card under the
+    // top one, or on the Back, draws the top.
     [Fact]
-    public void ATapOnACardUnderTheStockTopDrawsTheTop()
+    public void ATapUnderTheStockTopDrawsTheTop()
     {
         StartRound();
         CCard top = TopOfStock;
@@ -142,6 +143,11 @@ public class RoundTests
         Tap(under);
         Assert.Same(top, Cards._appear1Card);
         Assert.Equal((CARD_STATUS.FRONT, CARD_STATUS.BACK), (top._status, under._status));
+
+        CCard next = TopOfStock;
+        Assert.Contains("tap landed on", GameRun.Do(EmptyStock, "wait 1"));
+        Assert.Same(next, Cards._appear1Card);
+        Assert.Equal(CARD_STATUS.FRONT, top._status); // nothing recycled
     }
 
     [Fact]

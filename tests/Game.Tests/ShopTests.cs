@@ -191,7 +191,8 @@ public class ShopTests
     public void DetailViewStepsThroughDecksAndFlipsACard()
     {
         Start();
-        Open("CardDeckShop");
+        Open("ItemShop");
+        Tap(Shop + "/Bg/CardBtnObj/CardBtn"); // the deck rows are built while their tab is hidden
         string detail = Shop + "/Bg/CardDeckShop/DetailObj";
 
         Tap(Grid + "#3/Card");
