@@ -118,24 +118,46 @@ public static class GameHost
 	static IEnumerable<Transform> Children(Transform t) =>
 		Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.gameObject.activeSelf);
 
-	// The screen: the active hierarchy, with what each label says and each sprite shows.
+	// The screen: the active hierarchy, with what each label says, each sprite shows (unless a
+	// sprite drawn above it covers it), each widget's colour other than white, and where each
+	// camera looks.
 	static string Tree(IEnumerable<Transform> level, int depth)
 	{
 		var sb = new StringBuilder();
 		foreach (var t in level)
 		{
 			sb.Append(' ', depth * 2).Append(t.name);
-			foreach (var widget in Scripts(t.gameObject).Where(c => c.enabled))
+			foreach (var widget in Scripts(t.gameObject).OfType<UIWidget>().Where(c => c.enabled && !Covered(c)))
 			{
 				if (widget is UILabel label && !string.IsNullOrEmpty(label.text))
 					sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
 				else if (widget is UISprite sprite && !string.IsNullOrEmpty(sprite.spriteName))
 					sb.Append(" [").Append(sprite.spriteName).Append(']');
+				Color c = widget.color;
+				if (c.r < 1f || c.g < 1f || c.b < 1f)
+					sb.Append(" #").Append(string.Concat(new[] { c.r, c.g, c.b }.Select(v => Mathf.RoundToInt(v * 255f).ToString("X2"))));
 			}
+			foreach (var camera in t.GetComponentsInChildren<Camera>(true).Where(c => c.gameObject == t.gameObject && c.enabled))
+				sb.Append(FormattableString.Invariant($" camera at ({camera.transform.position.x:0.###}, {camera.transform.position.y:0.###}) size {camera.orthographicSize:0.###}"));
 			sb.AppendLine().Append(Tree(Children(t), depth + 1));
 		}
 		return sb.ToString();
 	}
+
+	// A sprite is hidden where a sibling sprite drawn above it (by depth) covers its whole rect, as
+	// a card's Back covers its face.
+	static bool Covered(UIWidget widget)
+	{
+		if (!(widget is UISprite) || widget.transform.parent == null)
+			return false;
+		Vector3[] inner = widget.worldCorners;
+		return Children(widget.transform.parent).SelectMany(s => Scripts(s.gameObject).OfType<UISprite>())
+			.Any(o => o != widget && o.enabled && !string.IsNullOrEmpty(o.spriteName) && o.depth > widget.depth && Contains(o.worldCorners, inner));
+	}
+
+	static bool Contains(Vector3[] outer, Vector3[] inner) =>
+		outer.Min(p => p.x) <= inner.Min(p => p.x) + 1e-4f && outer.Max(p => p.x) >= inner.Max(p => p.x) - 1e-4f
+		&& outer.Min(p => p.y) <= inner.Min(p => p.y) + 1e-4f && outer.Max(p => p.y) >= inner.Max(p => p.y) - 1e-4f;
 
 	// Runs an action with the console captured; an exception is printed, not thrown.
 	static string Capture(Action action)

@@ -38,6 +38,8 @@ public class RoundTests
         Assert.Equal(28, Cards.CardBaseList.Count);
         Assert.Equal(24, Cards.AppearCardList.Count);
         Assert.True(Cards.LineCardList.Select(l => l.Count).SequenceEqual(new[] { 1, 2, 3, 4, 5, 6, 7 }));
+        string screen = GameRun.Do("tree \"UI Root/CardParent/CardManager\""); // face-down cards show their back only
+        Assert.Equal((7, 45), (screen.Split("Number [").Length - 1, screen.Split("Back [").Length - 1));
         string deck = Resources.Load<TextAsset>("Deck/OneCard/" + Cards._oneCardRandomIndex).text.Split('@')[Cards._oneCardGameNumber];
         Assert.Equal(string.Concat(deck.Where(char.IsLetterOrDigit)),
             string.Concat(Cards.WholeCardList.Select(c => c._poolName.ToString()[0] + c._cardNum.ToString())));

@@ -22,6 +22,7 @@ public class SettingsAndSaveTests
         var pending = () => UnitySingleton<LocalNotiManager>.Instance.LoadPendingNoti_AOS(true).Count;
 
         GameRun.Do($"click {Config}/Bgm\"", $"click {Config}/Effect\"", $"click {Config}/LocalNoti\"");
+        Assert.Contains("Bgm #363636", GameRun.Do($"tree {Config}/Bgm\"")); // the toggle's colour shows it is off
         Assert.Equal((0f, 0f, 1), (UnitySingleton<SoundManager>.Instance.UserVolumeBGM, UnitySingleton<SoundManager>.Instance.UserVolumeETF, pending()));
         GameRun.Do($"click {Config}/LocalNoti\"");
         Assert.Equal(0, pending());

@@ -159,6 +159,7 @@ public class TowerTests
         GameRun.Do("click \"" + Tower + "/btn_right\"", "wait 1");
         Assert.Equal(1, tower.ViewIndex);
         Assert.True(camera.position.y > y);
+        Assert.Contains(FormattableString.Invariant($"Camera_View camera at (0, {camera.position.y:0.###}) size"), GameRun.Do($"tree \"{Tower}/ui_content/Camera_View\""));
         GameRun.Do("click \"" + Tower + "/btn_left\"", "wait 1");
         Assert.Equal(0, tower.ViewIndex);
         GameRun.Do("click \"" + Tower + "/btn_zoom\"", "wait 1");
