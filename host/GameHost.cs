@@ -112,8 +112,8 @@ public static class GameHost
 	static IEnumerable<Transform> Roots() =>
 		UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
 
-	static IEnumerable<MonoBehaviour> Scripts(GameObject go) =>
-		go.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == go);
+	static IEnumerable<T> OwnComponents<T>(GameObject go) where T : Component =>
+		go.GetComponentsInChildren<T>(true).Where(c => c.gameObject == go);
 
 	static IEnumerable<Transform> Children(Transform t) =>
 		Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.gameObject.activeSelf);
@@ -127,7 +127,7 @@ public static class GameHost
 		foreach (var t in level)
 		{
 			sb.Append(' ', depth * 2).Append(t.name);
-			foreach (var widget in Scripts(t.gameObject).OfType<UIWidget>().Where(c => c.enabled && !Covered(c)))
+			foreach (var widget in OwnComponents<UIWidget>(t.gameObject).Where(c => c.enabled && !Covered(c)))
 			{
 				if (widget is UILabel label && !string.IsNullOrEmpty(label.text))
 					sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
@@ -137,7 +137,7 @@ public static class GameHost
 				if (c.r < 1f || c.g < 1f || c.b < 1f)
 					sb.Append(" #").Append(string.Concat(new[] { c.r, c.g, c.b }.Select(v => Mathf.RoundToInt(v * 255f).ToString("X2"))));
 			}
-			foreach (var camera in t.GetComponentsInChildren<Camera>(true).Where(c => c.gameObject == t.gameObject && c.enabled))
+			foreach (var camera in OwnComponents<Camera>(t.gameObject).Where(c => c.enabled))
 				sb.Append(FormattableString.Invariant($" camera at ({camera.transform.position.x:0.###}, {camera.transform.position.y:0.###}) size {camera.orthographicSize:0.###}"));
 			sb.AppendLine().Append(Tree(Children(t), depth + 1));
 		}
@@ -151,7 +151,7 @@ public static class GameHost
 		if (!(widget is UISprite) || widget.transform.parent == null)
 			return false;
 		Vector3[] inner = widget.worldCorners;
-		return Children(widget.transform.parent).SelectMany(s => Scripts(s.gameObject).OfType<UISprite>())
+		return Children(widget.transform.parent).SelectMany(s => OwnComponents<UISprite>(s.gameObject))
 			.Any(o => o != widget && o.enabled && !string.IsNullOrEmpty(o.spriteName) && o.depth > widget.depth && Contains(o.worldCorners, inner));
 	}
 

@@ -196,10 +196,11 @@ namespace UnityEngine
 						value = Enum.Parse(field.FieldType, right);
 					else if (!typeof(Object).IsAssignableFrom(field.FieldType))
 						value = Convert.ChangeType(right, field.FieldType, CultureInfo.InvariantCulture);
-					else if (field.FieldType == typeof(GameObject))
-						value = root._transform.Find(right)._go;
 					else
-						value = root._transform.Find(right)._go.GetComponent(field.FieldType);
+					{
+						GameObject target = root._transform.Find(right)._go;
+						value = field.FieldType == typeof(GameObject) ? (object)target : target.GetComponent(field.FieldType);
+					}
 					field.SetValue(owner, value);
 				}
 				else if (colon >= 0)
