@@ -395,6 +395,7 @@ public class AdsManager : UnitySingleton<AdsManager>
 			fs += UnityEngine.Time.deltaTime;
 			yield return null;
 		}
+		_delayLoadBanner = null;
 		if(UnitySingleton<AppManager>.Instance.DeviceDiagonalSizeInInches() > 6.5f)
 		{
 			IronSource.Agent.loadBanner(IronSourceBannerSize.SMART_BANNER, IronSourceBannerPosition.TOP);
