@@ -517,14 +517,19 @@ public class BotUI : UnitySingleton<BotUI>
     public void UpLobbyIcon(bool now = false, float speed = 3f)
     {
         _btnBgSpr.color = _btnBgColor[0];
+        if (_lobbyIconUpDownProc != null)
+        {
+            StopCoroutine(_lobbyIconUpDownProc);
+            _lobbyIconUpDownProc = null;
+        }
         if (now)
         {
             _lobbyIcons.transform.localPosition = _lobbyIconPoses[0];
         }
         else
         {
-            // An up request is ignored while any slide is running, including a down slide, so a
-            // quick down then up ends lowered.
+            // Any running slide, including a down slide, was stopped above, so a quick down then
+            // up ends raised.
             if (_lobbyIconUpDownProc == null)
             {
                 _lobbyIconUpDownProc = UpLobbyIconProc(speed);
