@@ -2194,7 +2194,10 @@ public class CCard : CObject
 		}
 		SetStatus(CARD_STATUS.FRONT, CARD_POSITION.RESULT, basePos._cardLine);
 		SetDepth(info._depth);
-		_cardManager.CardLineCalc(FastEnumConvert.ToInt32(_cardLine), GetCardCountInChildren());
+		if (_position.Equals(CARD_POSITION.BOTTOM))
+		{
+			_cardManager.CardLineCalc(FastEnumConvert.ToInt32(_cardLine), GetCardCountInChildren());
+		}
 		// Restoring the saved count undoes the increment made by the SetStatus above.
 		_resultPosCount = info._preResultCount;
 		_cardManager.UndoCompleteThree();
