@@ -681,6 +681,14 @@ public class CardManager : UnitySingleton<CardManager>
         _spadeList.Clear();
         _cloverList.Clear();
         _moveInfoStack.Clear();
+        for (int i = 0; i < _lineCardList.Length; i++)
+        {
+            _lineCardList[i].Clear();
+        }
+        for (int i = 0; i < _resultCardList.Length; i++)
+        {
+            _resultCardList[i].Clear();
+        }
 
         _moveCount = data._moveCount;
 
@@ -2462,6 +2470,8 @@ public class CardManager : UnitySingleton<CardManager>
 
             //3장 중 두번째가 선택됐을 때
             case 1:
+                _appear1Card = null;
+                _appear2Card = null;
                 //처음 2장을 뺀다
                 for (int i = 0; i < 2; i++)
                 {
