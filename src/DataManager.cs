@@ -1041,8 +1041,12 @@ public class DataManager : UnitySingleton<DataManager>
     /// </summary>
     public void ClearData()
     {
-        // Only the flag is reset. The next LoadData reloads into the existing collections.
+        // The flag is reset and the grouped tables are emptied so the next LoadData can refill them.
         IsLoadedData = false;
+        exportMainMission.Clear();
+        exportMainMissionName.Clear();
+        exportTutorialDic.Clear();
+        exportTutorialTextDic.Clear();
     }
     #endregion
 
