@@ -219,10 +219,16 @@ public class FirebaseDatabaseManager : UnitySingleton<FirebaseDatabaseManager>
             FirebaseDataInit();
         }
 
+        if (_reference == null)
+        {
+            _getConfigData = true;
+            return;
+        }
+
         _waitLimitTime = WaitLimitTimeProc();
         StartCoroutine(_waitLimitTime);
 
-        _reference.Child(_configData).GetValueAsync().ContinueWith(OnConfigData);
+        _reference.Child(_configData).GetValueAsync().ContinueWith(OnConfigData, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
 

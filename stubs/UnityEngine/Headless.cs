@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -58,6 +59,7 @@ namespace UnityEngine
 			InternetReachable = true;
 			LastOpenedURL = null;
 			Application.SetPersistentDataPath(dataPath);
+			SynchronizationContext.SetSynchronizationContext(new MainLoopContext());
 			if (OnReset != null)
 				OnReset();
 		}
@@ -88,6 +90,16 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in Engine.LiveBehaviours())
 				Engine.Call(mb, mb.Msgs.OnApplicationQuit, null);
+		}
+
+		// As in Unity, the main thread's SynchronizationContext: what is posted to it runs on the
+		// main loop at the start of the next frame.
+		sealed class MainLoopContext : SynchronizationContext
+		{
+			public override void Post(SendOrPostCallback d, object state)
+			{
+				Headless.Post(() => d(state));
+			}
 		}
 
 		static void StepOne()
