@@ -28,6 +28,7 @@ public class FlyingCoin : CObject
         // The coin is parented to the source first so it takes that position. It is then
         // reparented to the top panel so it draws above other UI while flying.
         _isMove = true;
+        _count = 0;
         _transform.parent = transform;
         _transform.localScale = Vector3.one;
         _transform.position = transform.position;
@@ -41,6 +42,7 @@ public class FlyingCoin : CObject
     public override CObject SetPosition(Transform transform, Vector3 position)
     {
         _isMove = true;
+        _count = 0;
         _transform.parent = transform;
         _transform.localScale = Vector3.one;
         _transform.position = position;
