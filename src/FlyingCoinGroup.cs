@@ -187,8 +187,8 @@ public class FlyingCoinGroup : CObject
 
         _isMove = false;
 
-        // _count is never reset here, so a pooled coin keeps its earlier count unless
-        // SetPositionWithCount sets it again.
+        // ObjectOff resets _count, so a pooled coin only adds stars when SetPositionWithCount
+        // sets a count again.
         if (_count > 0)
         {
             UnitySingleton<AppManager>.Instance.SetStarAdd(_count, true);
@@ -203,6 +203,7 @@ public class FlyingCoinGroup : CObject
     public override void ObjectOff()
     {
         _existDescPos = false;
+        _count = 0;
         UnitySingleton<ObjectPool>.Instance.ReturnObject(POOL_NAME.FLYINGCOINGROUP, this);
     }
 }
