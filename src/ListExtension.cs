@@ -10,7 +10,7 @@ public static class ListExtension {
 		for (int i = 0; i < n; i++)
 		{ 
 			TSource item = list[i]; 
-			int index = rng.Next(0, n); 
+			int index = rng.Next(i, n); 
 			list[i] = list[index]; 
 			list[index] = item; 
 		} 
