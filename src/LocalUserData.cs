@@ -43,8 +43,8 @@ public class UserMainMissionData
     {
         //dic MissionData 기반으로 missionData와 동일하게 싱크
         //신규 추가
-        //count가 작으면 missionData 기반으로 missionData 추가
-        if (DataManager.Instance.CategoryCount > missionData.Count)
+        //없는 category는 missionData 기반으로 missionData 추가
+        if (DataManager.Instance.MissionData.Count > 0)
         {
             var category = DataManager.Instance.MissionData.Keys.GetEnumerator();
             while (category.MoveNext())
