@@ -157,6 +157,11 @@ public class MissionItem : MonoBehaviour {
                 _completeObj.SetActive(true);
                 _rewardBtnSpr.color = _buttonColor[2];
             }
+            else
+            {
+                _completeObj.SetActive(false);
+                _rewardBtnSpr.color = _buttonColor[0];
+            }
         }
     }
 
