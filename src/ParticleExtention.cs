@@ -9,7 +9,7 @@ public class ParticleExtention : MonoBehaviour {
 
     private GameObject _gameobject;
     private ParticleSystem _particle;
-    private bool _withChildren;
+    private bool _withChildren = true;
     private float _length;
     private IEnumerator _playProc;
     private bool _isLoop;
@@ -41,6 +41,9 @@ public class ParticleExtention : MonoBehaviour {
     public void Play()
     {
         _gameobject.SetActive(true);
+        if (null != _playProc)
+            StopCoroutine(_playProc);
+        _withChildren = true;
         _playProc = PlayParticle();
         StartCoroutine(_playProc);
     }
@@ -49,6 +52,8 @@ public class ParticleExtention : MonoBehaviour {
     {
         _gameobject.SetActive(true);
         _withChildren = withChildren;
+        if (null != _playProc)
+            StopCoroutine(_playProc);
         _playProc = PlayParticle();
         StartCoroutine(_playProc);
     }
@@ -74,11 +79,11 @@ public class ParticleExtention : MonoBehaviour {
             {
                 // The first Simulate restarts the system. Later calls pass restart false and only
                 // advance it.
-                _particle.Simulate(Time.unscaledDeltaTime, true, true);
+                _particle.Simulate(Time.unscaledDeltaTime, _withChildren, true);
                 while (_isPlaying)
                 {
                     sec = Time.unscaledDeltaTime;
-                    _particle.Simulate(sec, true, false, true);
+                    _particle.Simulate(sec, _withChildren, false, true);
                     deltaTime += sec;
                     if (deltaTime >= _length)
                         deltaTime = 0;
@@ -88,12 +93,12 @@ public class ParticleExtention : MonoBehaviour {
             }
             else
             {
-                _particle.Simulate(Time.unscaledDeltaTime, true, true);
+                _particle.Simulate(Time.unscaledDeltaTime, _withChildren, true);
                 // A non-looping run stops once elapsed time passes _length.
                 while (deltaTime <= _length)
                 {
                     sec = Time.unscaledDeltaTime;
-                    _particle.Simulate(sec, true, false, true);
+                    _particle.Simulate(sec, _withChildren, false, true);
                     deltaTime += sec;
                     yield return null;
                 }
