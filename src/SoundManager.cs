@@ -324,7 +324,7 @@ public sealed class SoundManager : UnitySingleton<SoundManager>
 
     public AudioSource PlayETCBGM(AudioClip clip, bool loop, float volume = 1f, float delay = 0f)
     {
-        if (audioSourceETCBGM.clip != clip)
+        if (audioSourceETCBGM.clip != clip || !audioSourceETCBGM.isPlaying || SysVolumeETCBGM == 0f)
         {
             // The reverse of PlayBGM: the main BGM is muted, not stopped, so it keeps its
             // position.
