@@ -1215,6 +1215,11 @@ public class StageManager : StateMachineBase
             return;
         }
 
+        if (_camShaking == null)
+        {
+            _originalMainCamPos = GetShakeCamera().localPosition;
+        }
+
         if (dontStop)
         {
             _isDontStop = true;
@@ -1231,7 +1236,7 @@ public class StageManager : StateMachineBase
 
     IEnumerator CamShake(float time, float shakeAmount, float decreaseFactor)
     {
-        Transform camTr = null;
+        Transform camTr = GetShakeCamera();
         while (time > 0)
         {
             camTr.localPosition = _originalMainCamPos + UnityEngine.Random.insideUnitSphere * shakeAmount;
@@ -1244,6 +1249,11 @@ public class StageManager : StateMachineBase
         camTr.localPosition = _originalMainCamPos;
         _camShaking = null;
         _isDontStop = false;
+    }
+
+    private Transform GetShakeCamera()
+    {
+        return (_mainCamera != null ? _mainCamera : Camera.main).transform;
     }
 
     public void CheckMenuEvent(AppEventType eventType)

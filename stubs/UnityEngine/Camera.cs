@@ -11,6 +11,18 @@ namespace UnityEngine
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture { get; set; }
 
+		// As in Unity: the first enabled camera in an active object tagged MainCamera, else null.
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in FindObjectsOfType<Camera>())
+					if (c.enabled && c.gameObject.activeInHierarchy && c.tag == "MainCamera")
+						return c;
+				return null;
+			}
+		}
+
 		public void Render()
 		{
 		}
