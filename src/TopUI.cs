@@ -572,9 +572,9 @@ public class TopUI : UnitySingleton<TopUI>
 
     IEnumerator CoinLerpProc()
     {
-        // The start is parsed from the label with its group separators removed, so the label must
-        // hold a plain grouped integer when the count starts.
-        int start = System.Convert.ToInt32(_coinLabel.text.Replace(",", string.Empty));
+        // The start is parsed from the label with the current culture's group separators, so the
+        // label must hold a plain grouped integer when the count starts.
+        int start = System.Int32.Parse(_coinLabel.text, System.Globalization.NumberStyles.Integer | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.CurrentCulture);
         int end = _stageManager._coin;
 
         float fs = 0f;

@@ -93,6 +93,26 @@ public class RoundTests
         throw new Xunit.Sdk.XunitException("no move found");
     }
 
+    // A device that groups digits with a dot counts the round's coins on past 1,000.
+    [Fact]
+    public void CoinLabelCountsOnWhereDigitsGroupWithADot()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            StartRound();
+            Stage.SetGameCoin(1500);
+            GameRun.Do("wait 1");
+            Stage.SetAddGameCoin(5);
+            Assert.Contains("Label \"1.505\"", GameRun.Do("wait 1", "tree \"UI Root/TopPanel/Coin\""));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
     [Fact]
     public void TapsMoveDrawAndRecycleByTheCoinRules()
     {
