@@ -901,6 +901,11 @@ public class UICookingTower : MonoBehaviour
 
     void OnPressCameraBox(bool is_press)
     {
+        if (is_press == false)
+        {
+            is_multi_touch = false;
+        }
+
         if (IsForceMenuBuyFlow == true)
         {
             return;
@@ -937,6 +942,13 @@ public class UICookingTower : MonoBehaviour
 
             if (touch_count == 2)
             {
+                if (is_multi_touch == false)
+                {
+                    is_multi_touch = true;
+                    multi_start_pos[0] = touches[0];
+                    multi_start_pos[1] = touches[1];
+                    multi_start_zoom = ZoomScale;
+                }
                 float start_dis = Vector2.Distance(multi_start_pos[0], multi_start_pos[1]);
                 float now_distance = Vector2.Distance(touches[0], touches[1]);
                 // Pinch delta maps pixels to zoom at 0.005 per pixel. Spreading the fingers 100 px
