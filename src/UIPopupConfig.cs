@@ -279,7 +279,7 @@ public class UIPopupConfig : UIPopupBase
 			break;
 			
 		}
-		// The language is not saved here. It reaches storage through UserInfoSave on Close or a
+		// The language is not saved here. It reaches storage through UserInfoSave on Close, Save or a
 		// later toggle.
 		CheckLanguageLabel();
 		// The top bar labels are rebuilt so they pick up the new language.
@@ -348,6 +348,7 @@ public class UIPopupConfig : UIPopupBase
 	/// </summary>
 	public void OnClickSave()
 	{
+		UnitySingleton<AppManager>.Instance.UserInfoSave();
 		OnMessageParam(UIPopupMsg.Custom, 1, null);
 	}
 
