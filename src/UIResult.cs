@@ -1206,6 +1206,7 @@ public class UIResult : UnitySingleton<UIResult>
 
     public void ClickOkButton()
     {
+        _canEscBtn = false;
         StartCoroutine("CoinUpProc");
     }
 
@@ -1451,6 +1452,8 @@ public class UIResult : UnitySingleton<UIResult>
     IEnumerator DoubleCoinProc()
     {
         _okCollider.enabled = false;
+        bool canEsc = _canEscBtn;
+        _canEscBtn = false;
         // The double button is removed, so OK returns to the centred position.
         _okBtn.transform.localPosition = _okBtnPos[0];
         _doubleAdsBtn.SetActive(false);
@@ -1474,6 +1477,7 @@ public class UIResult : UnitySingleton<UIResult>
         _totalCoin = End;
 
         _okCollider.enabled = true;
+        _canEscBtn = canEsc;
 
         if (UnitySingleton<AppManager>.Instance.UserOption.hasAdsSkip)
         {

@@ -85,6 +85,15 @@ public class MenuAndAdsTests
     }
 
     [Fact]
+    public void BackKeyAfterOkCreditsTheResultOnce()
+    {
+        WonResult();
+        int won = ResultCoins(), coin = AppManager.Instance.UserItem.coin;
+        GameRun.Do(ResultOk, "key Escape", "wait 5");
+        Assert.Equal(coin + won, AppManager.Instance.UserItem.coin);
+    }
+
+    [Fact]
     public void PauseMenuStopsTimeResumesRetriesAndSavesToggles()
     {
         InGame();
