@@ -21,7 +21,7 @@ public class UIWidgetRenderQ : MonoBehaviour {
 
     public void OnEnable()
     {
-		renderQ = 3000; // 故意設定成不一樣
+		renderQ = int.MinValue; // 故意設定成不一樣
 
 		Update ();
     }
