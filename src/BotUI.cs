@@ -530,11 +530,8 @@ public class BotUI : UnitySingleton<BotUI>
         {
             // Any running slide, including a down slide, was stopped above, so a quick down then
             // up ends raised.
-            if (_lobbyIconUpDownProc == null)
-            {
-                _lobbyIconUpDownProc = UpLobbyIconProc(speed);
-                StartCoroutine(_lobbyIconUpDownProc);
-            }
+            _lobbyIconUpDownProc = UpLobbyIconProc(speed);
+            StartCoroutine(_lobbyIconUpDownProc);
         }
     }
     private IEnumerator UpLobbyIconProc(float speed)
