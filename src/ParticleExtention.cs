@@ -40,12 +40,7 @@ public class ParticleExtention : MonoBehaviour {
     /// </summary>
     public void Play()
     {
-        _gameobject.SetActive(true);
-        if (null != _playProc)
-            StopCoroutine(_playProc);
-        _withChildren = true;
-        _playProc = PlayParticle();
-        StartCoroutine(_playProc);
+        Play(true);
     }
 
     public void Play(bool withChildren)
