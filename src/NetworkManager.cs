@@ -478,7 +478,7 @@ public class NetworkManager : UnitySingleton<NetworkManager>
     protected override void Init()
     {
         apiMessageHandler.SetAppKey(AppID, AppKey);
-        string serverUrl = "http://api.example:3100/Protocol.aspx";
+        string serverUrl = "https://api.example:3100/Protocol.aspx";
         apiMessageHandler.SetServerUrl(serverUrl);
         apiMessageHandler.HTTP_REQUEST_TIMEOUT = HTTP_REQUEST_TIMEOUT;
 
