@@ -117,6 +117,8 @@ public class CookGuest : MonoBehaviour
 	{
 		if( transformPool == null )
 		{
+			// A new pool root means the old one and the objects pooled under it are gone.
+			_dicPool.Clear();
 			GameObject pool = GameObject.Find( "GameObjectPool" );
 			if( pool == null )
 				pool = new GameObject( "GameObjectPool" );
@@ -179,10 +181,9 @@ public class CookGuest : MonoBehaviour
 	private void OnEnable()
 	{
 		// Re-enabling restarts the current state's coroutine, because Unity stops coroutines when
-		// the object is disabled. SetGuestState returns early on an unchanged state, so this call
-		// only has effect when the state differs.
+		// the object is disabled.
 		if(this.state != GuestState.None)
-			this.SetGuestState(this.state);
+			this.SetGuestState(this.state, true);
 	}
 	
 	private void Start()
@@ -310,11 +311,11 @@ public class CookGuest : MonoBehaviour
 		this.SetGuestState(this.prevState);
 	}
 	
-	public void SetGuestState(GuestState _state)
+	public void SetGuestState(GuestState _state, bool is_restart = false)
 	{
-		// Setting the same state again is ignored, so the running routine keeps going and no event
-		// fires.
-		if(this.state == _state)
+		// Setting the same state again is ignored unless it is a restart, so the running routine
+		// keeps going and no event fires.
+		if(this.state == _state && !is_restart)
 			return;
 		
 		this.state = _state;

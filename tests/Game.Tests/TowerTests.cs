@@ -192,6 +192,16 @@ public class TowerTests
             GameRun.Do("wait 1");
         }
         Assert.True(talked);
+
+        // A guest hidden mid-visit and shown again goes on with it.
+        CookGuest hidden = null;
+        for (int i = 0; i < 20 && hidden == null; i++, GameRun.Do("wait 1"))
+            hidden = UnityEngine.Object.FindObjectsOfType<CookGuest>().FirstOrDefault(g => g.transform.parent.name == "ui_cookstore_1(Clone)" && g.state != CookGuest.GuestState.Exit);
+        (CookGuest.GuestState state, float x) was = (hidden.state, hidden.transform.position.x);
+        hidden.gameObject.SetActive(false);
+        hidden.gameObject.SetActive(true);
+        GameRun.Do("wait 6");
+        Assert.True(hidden == null || (hidden.state, hidden.transform.position.x) != was);
     }
 
     [Fact]
