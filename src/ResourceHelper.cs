@@ -152,7 +152,7 @@ public sealed class ResourceHelper : UnitySingleton<ResourceHelper>
                                 AssetBundle headerAssetBundle = AssetBundle.LoadFromMemory(headerBytes);
                                 mainAsset = headerAssetBundle.mainAsset;
                                 headerAssetBundle.Unload(false);
-                                instance.cacheBundleDic.Add(keyName, mainAsset);
+                                instance.cacheBundleDic[keyName] = mainAsset;
                                 if (onFinishLoad != null)
                                     onFinishLoad(mainAsset);
                                 return;
@@ -160,7 +160,7 @@ public sealed class ResourceHelper : UnitySingleton<ResourceHelper>
                         }
 
                         mainAsset = asset;
-                        instance.cacheBundleDic.Add(keyName, mainAsset);
+                        instance.cacheBundleDic[keyName] = mainAsset;
                     }
 
                     if (onFinishLoad != null)
